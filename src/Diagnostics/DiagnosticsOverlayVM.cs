@@ -11,7 +11,6 @@ namespace ToolControlGUI.Diagnostics
     using ToolControlDatabase;
     using ToolControlDatabase.Getters;
     using ToolControlDatabase.Update;
-    using ToolControlGUI.Admin;
     using ToolControlGUI.ServiceInterface;
     using ToolControlGUI.Shared;
     using ToolControlGUI.Shared.FileManagement;

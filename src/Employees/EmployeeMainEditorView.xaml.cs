@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ToolControlGUI.Operations.Limits;
-using ToolControlGUI.Operations.Limits.ConditionViewer;
-using ToolControlGUI.Orders.OrderCreation;
 using ToolControlSystem.Interfaces;
 
 namespace ToolControlGUI.Employees

@@ -1,5 +1,4 @@
 using Common;
-using Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

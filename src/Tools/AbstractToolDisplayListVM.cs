@@ -14,7 +14,6 @@ using ToolControlGUI.Shared;
 using ToolControlGUI.Tools.Filters;
 using ToolControlSystem;
 using ToolControlSystem.Enums;
-using ToolControlSystem.Exceptions;
 using ToolControlSystem.LocalizedText;
 using ToolControlSystem.Wcf;
 

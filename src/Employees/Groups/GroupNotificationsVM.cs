@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ToolControlDatabase.Subscriptions;
 using ToolControlDatabase.Update;
 using ToolControlGUI.Subscriptions.Notifications;
 using ToolControlSystem.Enums;

@@ -74,10 +74,9 @@ namespace ToolControlGUI.Shared.Devices
 
         private void PlaySummaryDetail(string soundFormat, int num, SoundFiles soundOne, SoundFiles soundMore)
         {
-            // Picks a sound by offset from soundOne, never going below soundMore. With soundOne at
-            // 10 and soundMore at 14, a count of 2 gives 11 and a count of 9 gives 18, so the enum
-            // values past soundOne must run in count order.
-            var soundFile = (SoundFiles)System.Math.Max((int)soundOne + num - 1, (int)soundMore);
+            // Picks soundOne for a count of 1 and soundMore for any larger count: the offset from
+            // soundOne is capped at soundMore, which directly follows soundOne in SoundFiles.
+            var soundFile = (SoundFiles)System.Math.Min((int)soundOne + num - 1, (int)soundMore);
             // The spoken text fills {0} of the format with the count, so a format without {0} just
             // leaves the count out.
             Info.EventManager.GetEvent<SoundRequestEvent>().Publish(new SoundInfo(soundFile, string.Format(soundFormat, num), SoundInfo.PlayOptions.Once));
@@ -85,7 +84,7 @@ namespace ToolControlGUI.Shared.Devices
 
         public class SummaryBlockInfo
         {
-            public SummaryBlockInfo(string title, SoundFiles soundOne, SoundFiles soundMore, int totalCount, int? durableCount, int? consumableCount, int? personalCount, string soundCustomFormat = null)
+            public SummaryBlockInfo(string title, SoundFiles soundOne, SoundFiles soundMore, int totalCount, int? durableCount = null, int? consumableCount = null, int? personalCount = null, string customText = null)
             {
                 Title = title;
                 SoundOne = soundOne;
@@ -94,7 +93,7 @@ namespace ToolControlGUI.Shared.Devices
                 DurableCount = durableCount;
                 ConsumableCount = consumableCount;
                 PersonalCount = personalCount;
-                SoundCustomFormat = soundCustomFormat;
+                SoundCustomFormat = customText;
             }
 
             public string Title { get; }

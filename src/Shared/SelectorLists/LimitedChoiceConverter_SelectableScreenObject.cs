@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using ToolControlGUI.WpfResources;
 using ToolControlSystem;
 
 namespace ToolControlGUI.Shared.SelectorLists

@@ -1,0 +1,6 @@
+namespace ToolControlDatabase.ChangeLogging
+{
+    public class LogInfo
+    {
+    }
+}

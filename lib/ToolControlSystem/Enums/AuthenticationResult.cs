@@ -1,0 +1,14 @@
+namespace ToolControlSystem.Enums
+{
+    public enum AuthenticationResult
+    {
+        Success,
+        AuthFailed,
+        NotSystemUser,
+        PasswordBlank,
+        PasswordExpired,
+        PasswordMatchesLast,
+        PasswordTooShort,
+        ServiceError
+    }
+}

@@ -1,0 +1,11 @@
+namespace ToolControlSystem.Enums
+{
+    public enum ConditionCodes
+    {
+        None,
+        StartupFailureGeneric,
+        ServiceConnectionRequired,
+        DbReadNoRecord,
+        FolderDoesNotExist
+    }
+}

@@ -1,0 +1,11 @@
+namespace ToolControlSystem.Enums
+{
+    public enum DiagnosticsTestStateValues
+    {
+        NotRun,
+        Passed,
+        Info,
+        Warning,
+        Failed
+    }
+}

@@ -1,0 +1,10 @@
+namespace ToolControlSystem.Enums
+{
+    public enum Languages
+    {
+        English,
+        Spanish,
+        French,
+        German
+    }
+}

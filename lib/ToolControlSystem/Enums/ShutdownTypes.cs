@@ -1,0 +1,9 @@
+namespace ToolControlSystem.Enums
+{
+    public enum ShutdownTypes
+    {
+        Shutdown,
+        Restart,
+        SoftwareUpdate
+    }
+}

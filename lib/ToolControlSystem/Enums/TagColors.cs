@@ -1,0 +1,15 @@
+namespace ToolControlSystem.Enums
+{
+    public enum TagColors
+    {
+        None,
+        Red,
+        Green,
+        Blue,
+        Yellow,
+        Orange,
+        Purple,
+        White,
+        Black
+    }
+}

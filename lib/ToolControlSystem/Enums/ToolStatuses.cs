@@ -1,0 +1,12 @@
+namespace ToolControlSystem.Enums
+{
+    public enum ToolStatuses
+    {
+        Issued,
+        Returned,
+        Overdue,
+        Damaged,
+        Lost,
+        Maintenance
+    }
+}

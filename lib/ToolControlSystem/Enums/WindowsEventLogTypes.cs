@@ -1,0 +1,9 @@
+namespace ToolControlSystem.Enums
+{
+    public enum WindowsEventLogTypes
+    {
+        Application,
+        Security,
+        System
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using ToolControlSystem.Enums;
+using ToolControlSystem.Interfaces;
+
+namespace ToolControlSystem.Wcf
+{
+    /// <summary>A permission profile.</summary>
+    [Serializable]
+    public class WcfProfile : ILoggable
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public Permissions[] GrantedPermissions { get; set; }
+
+        public string LogInfo() => $"WcfProfile Id={Id} Name={Name}";
+    }
+}
