@@ -44,7 +44,7 @@ namespace ToolControlGUI
 
             DiagnosticsCommand = new AdvancedCommand(info.ErrorHandlerFactory, ConditionLocations.None)
             {
-                ExecuteDelegate = x => new DiagnosticsOverlayVM(info).Launch()
+                ExecuteDelegate = x => new DiagnosticsOverlayVM(info, SelectedDevice?.InventoryLocationId).Launch()
             };
             EditToolCommand = new AdvancedCommand(info.ErrorHandlerFactory, ConditionLocations.Tools_Edit)
             {
@@ -67,6 +67,9 @@ namespace ToolControlGUI
         /// <summary>The groups to pick from for Group notifications.</summary>
         public List<WcfGroup> Groups { get; private set; }
         public WcfGroup SelectedGroup { get; set; }
+        /// <summary>The devices to pick from for Diagnostics; none picked means this program's own logs.</summary>
+        public List<WcfDevice> Devices { get; private set; }
+        public WcfDevice SelectedDevice { get; set; }
         public bool IsMainScreenShown => mToolList != null;
 
         public string StatusText
@@ -123,8 +126,10 @@ namespace ToolControlGUI
                     mInfo.CurrentEmployee = new WcfEmployeeGetter(connection).GetByUserName(userName);
                     mInfo.CurrentLocation = new WcfLocationGetter(connection).GetByPrimaryKey(mLocationId);
                     Groups = new TableGetter<WcfGroup>(connection, "Groups").Select(null);
+                    Devices = new TableGetter<WcfDevice>(connection, "Devices").Select(null);
                 }
                 OnPropertyChanged(nameof(Groups));
+                OnPropertyChanged(nameof(Devices));
                 Log.Write($"Logged in: {userName}");
                 BaseThreadHelper.RunOnUIThread(() => ToolList = new ToolDisplayListVM(mInfo, mInfo.CurrentEmployee, mInfo.CurrentLocation.Id));
             });

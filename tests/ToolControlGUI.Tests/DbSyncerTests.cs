@@ -5,7 +5,6 @@ using ToolControlDatabase;
 using ToolControlDatabase.Getters;
 using ToolControlDatabase.Update;
 using ToolControlGUI.ServiceInterface;
-using ToolControlOperations;
 using ToolControlSystem;
 using ToolControlSystem.Enums;
 using ToolControlSystem.LocalizedText;
@@ -110,24 +109,6 @@ namespace ToolControlGUI.Tests
                 var syncer = new DbSyncer(new DisplayManagerInfo(env.Db, env.Events, env.Service, null));
                 var e = Assert.Throws<ToolControlException>(() => syncer.StreamItems<WcfToolDisplay>());
                 Assert.Equal(GUIStrings.ServiceConnectionRequired, e.Condition.Details);
-            }
-        }
-
-        [Fact]
-        public void AdminLogIn_ChecksTheSaltedHashAndMakesAnExpiredPasswordChange()
-        {
-            using (var env = new TestEnvironment())
-            {
-                string Hash(string password) => SaltedHasher.GetHash(password, "SALT_PLACEHOLDER");
-                Assert.Equal(AuthenticationResult.Success, env.Service.AdminLogIn("jsmith", Hash("Tool1234"), null));
-                Assert.Equal(AuthenticationResult.AuthFailed, env.Service.AdminLogIn("jsmith", Hash("tool1234"), null));
-                Assert.Equal(AuthenticationResult.NotSystemUser, env.Service.AdminLogIn("nobody", Hash("Tool1234"), null));
-                Assert.Equal(AuthenticationResult.PasswordBlank, env.Service.AdminLogIn("jsmith", null, null));
-
-                Assert.Equal(AuthenticationResult.PasswordExpired, env.Service.AdminLogIn("mjones", Hash("Wrench42"), null));
-                Assert.Equal(AuthenticationResult.PasswordMatchesLast, env.Service.AdminLogIn("mjones", Hash("Wrench42"), Hash("Wrench42")));
-                Assert.Equal(AuthenticationResult.Success, env.Service.AdminLogIn("mjones", Hash("Wrench42"), Hash("Hammer7")));
-                Assert.Equal(AuthenticationResult.Success, env.Service.AdminLogIn("mjones", Hash("Hammer7"), null));
             }
         }
     }

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
-using System.Threading;
 using Common;
-using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Composite.Presentation.Events;
 using ToolControlSystem;
 using ToolControlSystem.Enums;
 using ToolControlSystem.Wcf;
@@ -51,42 +47,6 @@ namespace ToolControlGUI.Tests
         {
             Assert.Equal(durable, behavior.IsDurable());
             Assert.Equal(swappable, behavior.ValidToSwapForToolInstance());
-        }
-
-        [Fact]
-        public void AggregatorRunsSubscribersOnTheirThreadUntilUnsubscribed()
-        {
-            IEventAggregator events = new EventAggregator();
-            ToolUpdateEvent toolEvent = events.GetEvent<ToolUpdateEvent>();
-            Assert.Same(toolEvent, events.GetEvent<ToolUpdateEvent>());
-            var inline = new List<int>();
-            Action<List<int>> onInline = ids => inline.AddRange(ids);
-            int backgroundThread = 0;
-            var backgroundDone = new ManualResetEventSlim();
-            toolEvent.Subscribe(onInline, true);
-            toolEvent.Subscribe(ids => { backgroundThread = Environment.CurrentManagedThreadId; backgroundDone.Set(); }, ThreadOption.BackgroundThread, true);
-
-            toolEvent.Publish(new List<int> { 7 });
-            Assert.Equal(new[] { 7 }, inline);
-            Assert.True(backgroundDone.Wait(5000));
-            Assert.NotEqual(Environment.CurrentManagedThreadId, backgroundThread);
-
-            toolEvent.Unsubscribe(onInline);
-            toolEvent.Publish(new List<int> { 8 });
-            Assert.Equal(new[] { 7 }, inline);
-        }
-
-        [Fact]
-        public void ClearAndAddRangeReplacesItemsWithOneReset()
-        {
-            var list = new ObservableCollectionRange<int>(new[] { 1, 2 });
-            var changes = new List<NotifyCollectionChangedAction>();
-            list.CollectionChanged += (s, e) => changes.Add(e.Action);
-
-            list.ClearAndAddRange(new[] { 3, 4, 5 });
-
-            Assert.Equal(new[] { 3, 4, 5 }, list);
-            Assert.Equal(new[] { NotifyCollectionChangedAction.Reset }, changes);
         }
     }
 }

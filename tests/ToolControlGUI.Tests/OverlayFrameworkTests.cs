@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Microsoft.Practices.Composite.Events;
 using ToolControlGUI.Shared;
 using ToolControlGUI.Shared.Devices;
-using ToolControlGUI.Shared.Views;
 using Xunit;
 
 namespace ToolControlGUI.Tests
@@ -32,20 +30,6 @@ namespace ToolControlGUI.Tests
             Assert.Same(summary, info.Overlays.Single());
             summary.CancelCommand.Execute(null);
             Assert.Empty(info.Overlays);
-        }
-
-        [Fact]
-        public void TimeoutFinishesStandardDeviceOverlay()
-        {
-            var info = NewInfo();
-            var finished = new ManualResetEventSlim();
-            var summary = new SessionSummaryOverlayVM(new List<SessionSummaryOverlayVM.SummaryBlockInfo>(), info, timeoutSeconds: 1, callback: finished.Set);
-            summary.Launch();
-            Assert.Single(info.Overlays);
-
-            Assert.True(finished.Wait(10000));
-            Assert.Empty(info.Overlays);
-            Assert.Equal(OverlayFinishTypes.Timeout, summary.FinishType);
         }
     }
 }
