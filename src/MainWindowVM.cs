@@ -58,7 +58,6 @@ namespace ToolControlGUI
             };
         }
 
-        public IDisplayManagerInfo Info => mInfo;
         public AbstractOverlayVM TopOverlay => mInfo.Overlays.LastOrDefault();
         public bool HasOverlay => mInfo.Overlays.Count > 0;
         public ICommand DiagnosticsCommand { get; }

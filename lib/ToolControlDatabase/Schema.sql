@@ -1,18 +1,18 @@
 -- The program's local database: the records DbSyncer copies from the service, one table per synced type.
 -- Columns are the record properties the program reads; user-defined fields add their own columns to Tools.
 
-CREATE TABLE IF NOT EXISTS UserDefinedFields (Id INTEGER PRIMARY KEY, Name TEXT, ColumnName TEXT);
-CREATE TABLE IF NOT EXISTS Profiles (Id INTEGER PRIMARY KEY, Name TEXT, GrantedPermissions TEXT);
+CREATE TABLE IF NOT EXISTS UserDefinedFields (Id INTEGER PRIMARY KEY, ColumnName TEXT);
+CREATE TABLE IF NOT EXISTS Profiles (Id INTEGER PRIMARY KEY, GrantedPermissions TEXT);
 CREATE TABLE IF NOT EXISTS StatusTypes (Id INTEGER PRIMARY KEY, Name TEXT, IsAlert INTEGER, NeedsVerification INTEGER);
-CREATE TABLE IF NOT EXISTS Locations (Id INTEGER PRIMARY KEY, Name TEXT, LocationType INTEGER, ParentId INTEGER);
+CREATE TABLE IF NOT EXISTS Locations (Id INTEGER PRIMARY KEY, LocationType INTEGER);
 CREATE TABLE IF NOT EXISTS Groups (Id INTEGER PRIMARY KEY, Name TEXT);
 CREATE TABLE IF NOT EXISTS MasterTools (Id INTEGER PRIMARY KEY, PartNumber TEXT, Description TEXT, IssueBehavior INTEGER);
-CREATE TABLE IF NOT EXISTS Employees (Id INTEGER PRIMARY KEY, UserName TEXT, FirstName TEXT, LastName TEXT);
+CREATE TABLE IF NOT EXISTS Employees (Id INTEGER PRIMARY KEY, UserName TEXT);
 CREATE TABLE IF NOT EXISTS Tools (Id INTEGER PRIMARY KEY, MasterToolId INTEGER, LocationId INTEGER, ParentToolID INTEGER, DeviceLocationID INTEGER, SerialNumber TEXT, Deactivated INTEGER);
 CREATE TABLE IF NOT EXISTS ToolStatuses (Id INTEGER PRIMARY KEY, ToolId INTEGER, StatusTypeId INTEGER, IsActive INTEGER);
 CREATE TABLE IF NOT EXISTS IssuedTools (Id INTEGER PRIMARY KEY, ToolId INTEGER, EmployeeId INTEGER, Quantity INTEGER);
 CREATE TABLE IF NOT EXISTS Notifications (Id INTEGER PRIMARY KEY, SourceLocationId INTEGER, DestEmployeeId INTEGER, DestGroupId INTEGER, EmailEvents TEXT, TextEvents TEXT);
-CREATE TABLE IF NOT EXISTS ServiceParameters (Id INTEGER PRIMARY KEY, AuthenticationMode INTEGER, PasswordLifetimeDays INTEGER, UserDefinedFieldTitleTool01 TEXT, UserDefinedFieldTitleTool02 TEXT, ToolDisplayFormattingPrimary TEXT, ToolDisplayFormattingDetails TEXT);
+CREATE TABLE IF NOT EXISTS ServiceParameters (Id INTEGER PRIMARY KEY, AuthenticationMode INTEGER, UserDefinedFieldTitleTool01 TEXT, UserDefinedFieldTitleTool02 TEXT, ToolDisplayFormattingPrimary TEXT, ToolDisplayFormattingDetails TEXT);
 CREATE TABLE IF NOT EXISTS Devices (Id INTEGER PRIMARY KEY, SerialNumber TEXT, InventoryLocationId INTEGER);
 CREATE TABLE IF NOT EXISTS EmployeeLocationProfiles (Id INTEGER PRIMARY KEY, OwnerId INTEGER, LocationId INTEGER, ProfileId INTEGER);
 CREATE TABLE IF NOT EXISTS GroupsLocationsProfiles (Id INTEGER PRIMARY KEY, OwnerId INTEGER, LocationId INTEGER, ProfileId INTEGER);

@@ -4,7 +4,7 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlGUI.Diagnostics
 {
-    /// <summary>One diagnostic check; Finish records its result and derives its state.</summary>
+    /// <summary>One diagnostic check; Finish derives its state from its result.</summary>
     public abstract class AbstractDiagnosticTest : NotifyPropertyChangedBase
     {
         private DiagnosticsTestStateValues mCurrentState = DiagnosticsTestStateValues.NotRun;
@@ -21,8 +21,6 @@ namespace ToolControlGUI.Diagnostics
         public bool IsWarningOnly { get; }
 
         public bool IsInfoOnly { get; }
-
-        public ConditionInfo Result { get; private set; }
 
         public DiagnosticsTestStateValues CurrentState
         {
@@ -57,7 +55,6 @@ namespace ToolControlGUI.Diagnostics
 
         public void Finish(ConditionInfo result, bool logResult)
         {
-            Result = result;
             SetCurrentState(result);
             if (logResult)
             {

@@ -15,12 +15,10 @@ namespace ToolControlGUI.Shared
         {
             Sound = sound;
             Text = text;
-            Options = options;
         }
 
         public SoundFiles Sound { get; }
         public string Text { get; }
-        public PlayOptions Options { get; }
     }
 
     public class SoundRequestEvent : CompositePresentationEvent<SoundInfo>

@@ -174,7 +174,7 @@ namespace ToolControlService
 
         /// <summary>
         /// Forms mode: password is the client's hash of the password, checked against the employee's salted hash;
-        /// a password past its lifetime, or never set by the employee, must be changed (newPassword) before logging in.
+        /// a password never set by the employee must be changed (newPassword) before logging in.
         /// Windows mode: the client sends its Windows account with no password (the real service takes the account
         /// from the authenticated channel). Password lengths can't be checked here: only hashes arrive.
         /// </summary>
@@ -192,8 +192,7 @@ namespace ToolControlService
                 if (SaltedHasher.GetHash(password, employee.Salt) != employee.PasswordHash)
                     return AuthenticationResult.AuthFailed;
 
-                bool expired = employee.PasswordChanged == null
-                    || mParameters.PasswordLifetimeDays > 0 && employee.PasswordChanged.Value.AddDays(mParameters.PasswordLifetimeDays) < DateTime.UtcNow;
+                bool expired = employee.PasswordChanged == null;
                 if (newPassword == null)
                     return expired ? AuthenticationResult.PasswordExpired : AuthenticationResult.Success;
 

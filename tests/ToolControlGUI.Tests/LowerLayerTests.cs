@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Common;
-using ToolControlSystem;
 using ToolControlSystem.Enums;
-using ToolControlSystem.Wcf;
 using Xunit;
 
 namespace ToolControlGUI.Tests

@@ -63,8 +63,6 @@ namespace ToolControlDatabase.DisplayClasses
         {
             return new WcfToolUpdate
             {
-                UpdateTime = updateTime,
-                EmployeeId = employee?.Id,
                 Tool = JsonSerializer.Deserialize<WcfTool>(JsonSerializer.Serialize(ToolInfo)),
                 ToolStatusChanges = ToolStatusesCollection.Where(s => s.IsChanged).Select(s => s.ToWcf()).ToList()
             };

@@ -2,9 +2,6 @@ namespace ToolControlSystem.Enums
 {
     public enum Languages
     {
-        English,
-        Spanish,
-        French,
-        German
+        English
     }
 }

@@ -39,11 +39,9 @@ namespace ToolControlSystem.Wcf
         {
             DataType = DbStreamDataTypes.ToolDisplay_Key;
             FilterByEmployeeId = filterByEmployeeId;
-            RequestingEmployeeId = requestingEmployeeId;
         }
 
         public int FilterByEmployeeId { get; }
-        public int RequestingEmployeeId { get; }
     }
 
     [Serializable]
@@ -52,9 +50,6 @@ namespace ToolControlSystem.Wcf
         public WcfToolDisplay_IssuedToolLockOut_StreamRequest(int filterByEmployeeId)
         {
             DataType = DbStreamDataTypes.ToolDisplay_Key;
-            FilterByEmployeeId = filterByEmployeeId;
         }
-
-        public int FilterByEmployeeId { get; }
     }
 }

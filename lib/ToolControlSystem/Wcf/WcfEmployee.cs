@@ -9,8 +9,6 @@ namespace ToolControlSystem.Wcf
     {
         public int Id { get; set; }
         public string UserName { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
         public string PasswordHash { get; set; }
         public string Salt { get; set; }
         public DateTime? PasswordChanged { get; set; }

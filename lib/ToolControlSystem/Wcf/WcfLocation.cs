@@ -9,10 +9,8 @@ namespace ToolControlSystem.Wcf
     public class WcfLocation : ILoggable
     {
         public int Id { get; set; }
-        public string Name { get; set; }
         public LocationTypes LocationType { get; set; }
-        public int? ParentId { get; set; }
 
-        public string LogInfo() => $"WcfLocation Id={Id} Name={Name}";
+        public string LogInfo() => $"WcfLocation Id={Id} LocationType={LocationType}";
     }
 }

@@ -9,9 +9,8 @@ namespace ToolControlSystem.Wcf
     public class WcfProfile : ILoggable
     {
         public int Id { get; set; }
-        public string Name { get; set; }
         public Permissions[] GrantedPermissions { get; set; }
 
-        public string LogInfo() => $"WcfProfile Id={Id} Name={Name}";
+        public string LogInfo() => $"WcfProfile Id={Id}";
     }
 }

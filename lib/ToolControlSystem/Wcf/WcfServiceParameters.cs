@@ -8,8 +8,6 @@ namespace ToolControlSystem.Wcf
     public class WcfServiceParameters
     {
         public AuthenticationMode AuthenticationMode { get; set; }
-        /// <summary>Days a password stays valid; 0 means it never expires.</summary>
-        public int PasswordLifetimeDays { get; set; }
         public string UserDefinedFieldTitleTool01 { get; set; }
         public string UserDefinedFieldTitleTool02 { get; set; }
         public string ToolDisplayFormattingPrimary { get; set; }

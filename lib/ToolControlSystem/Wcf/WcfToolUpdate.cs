@@ -7,8 +7,6 @@ namespace ToolControlSystem.Wcf
     [Serializable]
     public class WcfToolUpdate
     {
-        public DateTime UpdateTime { get; set; }
-        public int? EmployeeId { get; set; }
         public WcfTool Tool { get; set; }
         public List<WcfToolStatus> ToolStatusChanges { get; set; }
     }

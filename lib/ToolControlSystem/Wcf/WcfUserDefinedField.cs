@@ -9,7 +9,6 @@ namespace ToolControlSystem.Wcf
     public class WcfUserDefinedField : ILoggable
     {
         public int Id { get; set; }
-        public string Name { get; set; }
         public string ColumnName { get; set; }
 
         public string LogInfo() => $"WcfUserDefinedField Id={Id} ColumnName={ColumnName}";

@@ -8,10 +8,9 @@ namespace ToolControlGUI.Shared.SelectorLists
     {
         private bool mIsSelected;
 
-        public SelectableScreenObject(IScreenObject wrappedScreenObject, bool isSelected = false)
+        public SelectableScreenObject(IScreenObject wrappedScreenObject)
         {
             WrappedScreenObject = wrappedScreenObject;
-            mIsSelected = isSelected;
         }
 
         public IScreenObject WrappedScreenObject { get; }
