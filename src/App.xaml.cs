@@ -44,6 +44,8 @@ namespace ToolControlGUI
             mSoundsFolder = PathSetting("SoundsFolder");
             BaseThreadHelper.SetUIContext(SynchronizationContext.Current);
 
+            // The local database holds the service's records: each start fills it anew through the sync.
+            File.Delete(PathSetting("Database"));
             var db = new DbConnectionStringBuilder { ["Data Source"] = PathSetting("Database") };
             DalFactory.CreateSchema(db);
             var events = new EventAggregator();

@@ -12,6 +12,7 @@ using ToolControlGUI.Employees.Groups;
 using ToolControlGUI.ServiceInterface;
 using ToolControlGUI.Shared;
 using ToolControlGUI.Tools;
+using ToolControlOperations;
 using ToolControlSystem.Enums;
 using ToolControlSystem.LocalizedText;
 using ToolControlSystem.Wcf;
@@ -122,7 +123,9 @@ namespace ToolControlGUI
                 using (var connection = DalFactory.GetDbConnection(mInfo.DbConnectionString))
                 {
                     connection.Open();
-                    mInfo.CurrentEmployee = new WcfEmployeeGetter(connection).GetByUserName(userName);
+                    // the service accepts a user name with or without its domain
+                    Authenticator.GetCurrentWindowsUserNameAndDomain(userName, out var accountName, out _);
+                    mInfo.CurrentEmployee = new TableGetter<WcfEmployee>(connection, "Employees").Select("UserName = $p0 COLLATE NOCASE", accountName).FirstOrDefault();
                     mInfo.CurrentLocation = new WcfLocationGetter(connection).GetByPrimaryKey(mLocationId);
                     Groups = new TableGetter<WcfGroup>(connection, "Groups").Select(null);
                     Devices = new TableGetter<WcfDevice>(connection, "Devices").Select(null);

@@ -58,7 +58,8 @@ namespace ToolControlGUI.Diagnostics
             SetCurrentState(result);
             if (logResult)
             {
-                Log.Write($"Diagnostic test {DisplayName}: {CurrentState} ({result.DevInfo()})");
+                // the result only: a subclass may set its state after this
+                Log.Write($"Diagnostic test {DisplayName}: {result.DevInfo()}");
             }
         }
     }

@@ -222,8 +222,8 @@ namespace ToolControlGUI.Diagnostics
         }
 
         /// <summary>
-        /// This resets the cancel flag and clears the log before a new run, so a previous
-        /// cancellation does not stop the new worker.
+        /// This resets the cancel flag, the log and the device requests before a new run, so a
+        /// previous run neither stops the new worker nor adds its files.
         /// </summary>
         private void ProgressMode()
         {
@@ -233,6 +233,11 @@ namespace ToolControlGUI.Diagnostics
 
             this.mCancelled = false;
             this.mProgressLog.Clear();
+            this.mDeviceFilesRequest = this.mDeviceDbRequest = this.mDeviceWindowsEventLogRequest = this.mDeviceConfigLogRequest = null;
+            lock (this.mLockObject)
+            {
+                this.mDeviceFileTransferQueue.Clear();
+            }
         }
 
         #endregion

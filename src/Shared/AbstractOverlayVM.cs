@@ -17,8 +17,18 @@ namespace ToolControlGUI.Shared
 
         public IDisplayManagerInfo Info { get; }
 
+        private bool mFinished;
+
+        /// <summary>
+        /// Shows the overlay, unless it finished before it was launched.
+        /// </summary>
         public void Launch()
         {
+            if (mFinished)
+            {
+                return;
+            }
+
             Info.ShowOverlay(this);
             Activate();
         }
@@ -30,6 +40,7 @@ namespace ToolControlGUI.Shared
 
         protected virtual void OnFinished()
         {
+            mFinished = true;
             Info.CloseOverlay(this);
         }
     }

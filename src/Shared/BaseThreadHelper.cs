@@ -44,9 +44,18 @@ namespace ToolControlGUI.Shared
             error?.Throw();
         }
 
+        /// <summary>
+        /// Refreshes inline on the UI thread, else posts the refresh without waiting: callers may hold the collection's lock, which the view's refresh takes on the UI thread.
+        /// </summary>
         public static void RefreshOnUIThread(ICollectionView view)
         {
-            RunOnUIThread(view.Refresh);
+            if (sUIContext == null || Environment.CurrentManagedThreadId == sUIThreadId)
+            {
+                view.Refresh();
+                return;
+            }
+
+            sUIContext.Post(_ => view.Refresh(), null);
         }
     }
 }

@@ -355,6 +355,17 @@ namespace ToolControlGUI.Shared
 
         private void ToggleShowHideTextCommandExecute(object pwBox)
         {
+            // The typed value moves between Text and the PasswordBox, so showing or hiding keeps it.
+            var pwb = pwBox as PasswordBox;
+            if (TextIsHidden)
+            {
+                Text = pwb.Password;
+            }
+            else
+            {
+                pwb.Password = Text ?? string.Empty;
+            }
+
             TextIsHidden = !TextIsHidden;
         }
 

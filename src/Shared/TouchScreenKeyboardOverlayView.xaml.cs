@@ -10,6 +10,8 @@ namespace ToolControlGUI.Shared
         public TouchScreenKeyboardOverlayView()
         {
             InitializeComponent();
+            // an initial value given with hidden text starts in the PasswordBox
+            DataContextChanged += (s, e) => EntryPasswordBox.Password = (e.NewValue as TouchScreenKeyboardOverlayVM)?.Text ?? string.Empty;
         }
 
         private void Key_Click(object sender, RoutedEventArgs e)

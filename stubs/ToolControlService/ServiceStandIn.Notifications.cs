@@ -26,6 +26,7 @@ namespace ToolControlService
                 notifications.Add(record);
                 using (var connection = OpenProgramDb())
                     new NotificationsDb(connection, false).Add(record);
+                SaveRecords();
             }
         }
 
@@ -36,6 +37,7 @@ namespace ToolControlService
                 Records<WcfNotification>(DbStreamDataTypes.Notifications).RemoveAll(n => n.Id == notificationId);
                 using (var connection = OpenProgramDb())
                     new NotificationsDb(connection, false).Delete(notificationId);
+                SaveRecords();
             }
         }
     }

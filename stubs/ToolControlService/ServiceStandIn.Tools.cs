@@ -29,6 +29,7 @@ namespace ToolControlService
                     new ToolsDb(connection, false).Add(update.Tool);
                     new ToolStatusDb(connection).Add(update.ToolStatusChanges);
                 }
+                SaveRecords();
             }
             mEventManager.GetEvent<ToolUpdateEvent>().Publish(new List<int> { update.Tool.Id });
         }
@@ -45,6 +46,7 @@ namespace ToolControlService
                 tool.DeviceLocationID = deviceLocationId;
                 using (var connection = OpenProgramDb())
                     new ToolsDb(connection, false).Add(tool);
+                SaveRecords();
             }
             mEventManager.GetEvent<ToolUpdateEvent>().Publish(new List<int> { toolId });
             mEventManager.GetEvent<MasterToolUpdateEvent>().Publish(new List<int> { oldMasterToolId, masterToolId });

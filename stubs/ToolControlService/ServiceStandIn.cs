@@ -1,8 +1,9 @@
 // Stand-in for the tool control service: the real service is a separate server program that commands the
 // devices and owns the central database; it is not part of this repository. This in-process class keeps the
 // service's records in memory, loaded from a small JSON data file (ServiceData.json), and answers the calls
-// the program makes. Changes it accepts go to its records and, through the project's own updaters, to the
-// program's database, followed by the update event the real service would broadcast.
+// the program makes. Changes it accepts go to its records, which it writes back to the data file, and, through
+// the project's own updaters, to the program's database, followed by the update event the real service would
+// broadcast.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,6 +85,8 @@ namespace ToolControlService
         /// <summary>The service's records per data type, each a List of its record type. Lock it while using them.</summary>
         private readonly Dictionary<DbStreamDataTypes, IList> mRecords = new Dictionary<DbStreamDataTypes, IList>();
         private readonly WcfServiceParameters mParameters;
+        private readonly string mDataFile;
+        private readonly JsonSerializerOptions mJsonOptions = new JsonSerializerOptions { Converters = { new JsonStringEnumConverter() } };
         private readonly DbConnectionStringBuilder mProgramDb;
         private readonly IEventAggregator mEventManager;
         private readonly string mFilesFolder;
@@ -96,19 +99,29 @@ namespace ToolControlService
             mProgramDb = programDb;
             mEventManager = eventManager;
             mFilesFolder = filesFolder;
+            mDataFile = dataFile;
 
-            var options = new JsonSerializerOptions { Converters = { new JsonStringEnumConverter() } };
             using (var document = JsonDocument.Parse(File.ReadAllText(dataFile)))
             {
                 foreach (var pair in RecordTypes)
                 {
                     var listType = typeof(List<>).MakeGenericType(pair.Value);
                     mRecords[pair.Key] = document.RootElement.TryGetProperty(pair.Key.ToString(), out var element)
-                        ? (IList)element.Deserialize(listType, options)
+                        ? (IList)element.Deserialize(listType, mJsonOptions)
                         : (IList)Activator.CreateInstance(listType);
                 }
-                mParameters = document.RootElement.GetProperty(nameof(DbStreamDataTypes.ServiceParameter)).Deserialize<WcfServiceParameters>(options);
+                mParameters = document.RootElement.GetProperty(nameof(DbStreamDataTypes.ServiceParameter)).Deserialize<WcfServiceParameters>(mJsonOptions);
             }
+        }
+
+        /// <summary>
+        /// Writes the records back to the data file after a change is accepted, as the real service keeps them in its database.
+        /// </summary>
+        private void SaveRecords()
+        {
+            var data = mRecords.ToDictionary(pair => pair.Key.ToString(), pair => (object)pair.Value);
+            data[nameof(DbStreamDataTypes.ServiceParameter)] = mParameters;
+            File.WriteAllText(mDataFile, JsonSerializer.Serialize(data, mJsonOptions));
         }
 
         private List<T> Records<T>(DbStreamDataTypes type)
@@ -201,6 +214,7 @@ namespace ToolControlService
                     return AuthenticationResult.PasswordMatchesLast;
                 employee.PasswordHash = newHash;
                 employee.PasswordChanged = DateTime.UtcNow;
+                SaveRecords();
                 return AuthenticationResult.Success;
             }
         }

@@ -93,10 +93,13 @@ namespace ToolControlGUI.Tests
         }
 
         [Fact]
-        public void ToolGoneFromTheDatabaseClosesTheOverlay()
+        public void ToolNotInTheDatabaseIsNotShownAndToolGoneClosesTheOverlay()
         {
             using (var env = new TestEnvironment())
             {
+                Open(env, 999);
+                Assert.Empty(env.Info.Overlays);
+
                 var overlay = Open(env, 2);
                 using (DbConnection connection = DalFactory.GetDbConnection(env.Db))
                 using (var command = connection.CreateCommand())

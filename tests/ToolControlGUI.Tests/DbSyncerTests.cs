@@ -37,7 +37,7 @@ namespace ToolControlGUI.Tests
             using (var env = new TestEnvironment())
             using (var connection = Open(env))
             {
-                Assert.Equal(1, new WcfEmployeeGetter(connection).GetByUserName("JSMITH").Id);
+                Assert.Equal(1, new TableGetter<WcfEmployee>(connection, "Employees").Select("UserName = $p0 COLLATE NOCASE", "JSMITH").Single().Id);
                 Assert.Equal(LocationTypes.BillDispenser, new WcfLocationGetter(connection).GetByPrimaryKey(2).LocationType);
                 Assert.Equal("BD-1001", new WcfDeviceGetter(connection).GetByInventoryLocationId(2).SerialNumber);
 

@@ -64,9 +64,9 @@ namespace ToolControlGUI.Tests
         }
 
         /// <summary>Starts the download and answers the file picker with a zip in the test folder.</summary>
-        private static string Start(TestEnvironment env, DiagnosticsOverlayVM vm)
+        private static string Start(TestEnvironment env, DiagnosticsOverlayVM vm, string zip = null)
         {
-            string zip = Path.Combine(env.Folder, "out.zip");
+            zip = zip ?? Path.Combine(env.Folder, "out.zip");
             vm.StartCommand.Execute(null);
             var picker = WaitFor(() => env.Info.Overlays.OfType<FilePickerOverlayVM>().FirstOrDefault());
             picker.FilePath = zip;
@@ -127,6 +127,27 @@ namespace ToolControlGUI.Tests
                 WaitFor(() => vm.ShowSuccess);
                 var expected = deviceFiles.Select(f => Serial + "/" + f).Append("Data/BdCashStatus.dat").OrderBy(n => n);
                 Assert.Equal(expected, Entries(zip));
+            }
+        }
+
+        [Fact]
+        public void ARetryAfterAFailedRunHoldsOnlyWhatTheRetryChose()
+        {
+            using (var env = new TestEnvironment())
+            {
+                var vm = NewOverlay(env, 2, DeviceLocationId);
+                WriteFile(Path.Combine(env.Folder, Serial, "Logs", LogName(Day1)));
+                WriteFile(Path.Combine(env.Folder, Serial, "DeviceConfig.log"));
+                vm.IncludeDeviceData = vm.IncludeDeviceWindowsEventLogs = vm.IncludeDeviceDatabase = false;
+                vm.StartDate = vm.EndDate = Day1;
+                Start(env, vm, Path.Combine(env.Folder, "missing", "out.zip"));
+                WaitFor(() => env.Info.Overlays.OfType<MessageOverlayVM>().FirstOrDefault());
+
+                vm.IncludeDeviceLog = false;
+                string zip = Start(env, vm);
+
+                WaitFor(() => vm.ShowSuccess);
+                Assert.Equal(new[] { Serial + "/DeviceConfig.log" }, Entries(zip));
             }
         }
 

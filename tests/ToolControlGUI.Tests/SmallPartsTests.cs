@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
+using Common;
 using Microsoft.Practices.Composite.Events;
 using ToolControlGUI.Diagnostics;
 using ToolControlGUI.Shared;
@@ -13,6 +15,8 @@ using Xunit;
 
 namespace ToolControlGUI.Tests
 {
+    /// <summary>The custom-state monitor writes Log.LogFolder, which other tests of the log share.</summary>
+    [Collection("Log.LogFolder")]
     public class SmallPartsTests
     {
         private static DisplayManagerInfo NewInfo() => new DisplayManagerInfo(null, new EventAggregator(), null, null);
@@ -61,7 +65,18 @@ namespace ToolControlGUI.Tests
         public void CustomStateMonitorKeepsGivenStateAndRefusesPlainFinish()
         {
             var monitor = new DiagnosticsCustomCurrentStateTestMonitor(1, "Service", ConditionLocations.None);
-            monitor.Finish(ConditionCodes.None, DiagnosticsTestStateValues.Warning);
+            string oldFolder = Log.LogFolder;
+            Log.LogFolder = Path.Combine(Path.GetTempPath(), "ToolControlGUI.Logs." + Guid.NewGuid().ToString("N"));
+            try
+            {
+                monitor.Finish(ConditionCodes.None, DiagnosticsTestStateValues.Warning);
+                Assert.DoesNotContain(nameof(DiagnosticsTestStateValues.NotRun), File.ReadAllText(Assert.Single(Log.GetRangeOfLogs(DateTime.Now, DateTime.Now))));
+            }
+            finally
+            {
+                Directory.Delete(Log.LogFolder, true);
+                Log.LogFolder = oldFolder;
+            }
             Assert.Equal(DiagnosticsTestStateValues.Warning, monitor.CurrentState);
             Assert.Throws<NotSupportedException>(() => monitor.Finish(ConditionCodes.None));
 
