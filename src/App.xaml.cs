@@ -36,7 +36,9 @@ namespace ToolControlGUI
             {
                 var parts = line.Split('=', 2);
                 if (parts.Length == 2 && !line.TrimStart().StartsWith("#"))
+                {
                     settings[parts[0].Trim()] = parts[1].Trim();
+                }
             }
             string PathSetting(string key) => Path.GetFullPath(settings[key], AppContext.BaseDirectory);
 
@@ -62,23 +64,31 @@ namespace ToolControlGUI
             vm.Start();
         }
 
-        /// <summary>Logs the text and plays the sounds folder's file named after the sound, if there is one.</summary>
+        /// <summary>
+        /// Logs the text and plays the sounds folder's file named after the sound, if there is one.
+        /// </summary>
         private void OnSoundRequest(SoundInfo sound)
         {
             Log.Write($"Sound {sound.Sound}: {sound.Text}");
             var file = Directory.Exists(mSoundsFolder) ? Directory.GetFiles(mSoundsFolder, sound.Sound + ".*").FirstOrDefault() : null;
             if (file == null)
+            {
                 return;
+            }
             mSoundQueue.Enqueue(new Uri(file));
             if (mPlayer == null)
+            {
                 PlayNextSound();
+            }
         }
 
         private void PlayNextSound()
         {
             mPlayer = null;
             if (mSoundQueue.Count == 0)
+            {
                 return;
+            }
             mPlayer = new MediaPlayer();
             mPlayer.MediaEnded += (s, a) => PlayNextSound();
             mPlayer.MediaFailed += (s, a) => PlayNextSound();

@@ -37,7 +37,9 @@ namespace ToolControlGUI
 
         public ObservableCollection<AbstractOverlayVM> Overlays { get; } = new ObservableCollection<AbstractOverlayVM>();
 
-        /// <summary>Puts the overlay on top; the collection is changed on the UI thread.</summary>
+        /// <summary>
+        /// Puts the overlay on top; the collection is changed on the UI thread.
+        /// </summary>
         public void ShowOverlay(AbstractOverlayVM vm)
         {
             BaseThreadHelper.RunOnUIThread(() => Overlays.Add(vm));

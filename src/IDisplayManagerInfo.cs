@@ -25,7 +25,9 @@ namespace ToolControlGUI
         GuiTypes GuiType { get; }
         IErrorHandlerFactory ErrorHandlerFactory { get; }
 
-        /// <summary>Overlays shown, the last one on top.</summary>
+        /// <summary>
+        /// Overlays shown, the last one on top.
+        /// </summary>
         ObservableCollection<AbstractOverlayVM> Overlays { get; }
         void ShowOverlay(AbstractOverlayVM vm);
         void CloseOverlay(AbstractOverlayVM vm);

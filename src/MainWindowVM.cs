@@ -64,10 +64,14 @@ namespace ToolControlGUI
         public ICommand DiagnosticsCommand { get; }
         public ICommand EditToolCommand { get; }
         public ICommand GroupNotificationsCommand { get; }
-        /// <summary>The groups to pick from for Group notifications.</summary>
+        /// <summary>
+        /// The groups to pick from for Group notifications.
+        /// </summary>
         public List<WcfGroup> Groups { get; private set; }
         public WcfGroup SelectedGroup { get; set; }
-        /// <summary>The devices to pick from for Diagnostics; none picked means this program's own logs.</summary>
+        /// <summary>
+        /// The devices to pick from for Diagnostics; none picked means this program's own logs.
+        /// </summary>
         public List<WcfDevice> Devices { get; private set; }
         public WcfDevice SelectedDevice { get; set; }
         public bool IsMainScreenShown => mToolList != null;
@@ -93,7 +97,9 @@ namespace ToolControlGUI
             }
         }
 
-        /// <summary>Synchronises the local database with the service in the background, then asks for a login.</summary>
+        /// <summary>
+        /// Synchronises the local database with the service in the background, then asks for a login.
+        /// </summary>
         public Task Start()
         {
             return ThreadHelper.BackgroundTaskWithDisplayHandler(ConditionLocations.ConfigureDisplayManagerComponents, mInfo, () =>

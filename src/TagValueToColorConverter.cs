@@ -3,7 +3,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlGUI
 {
-    /// <summary>Maps a tag colour to the brush that shows it.</summary>
+    /// <summary>
+    /// Maps a tag colour to the brush that shows it.
+    /// </summary>
     public static class TagValueToColorConverter
     {
         public static Brush GetColorBrush(TagColors color)

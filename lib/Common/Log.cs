@@ -4,7 +4,9 @@ using System.IO;
 
 namespace Common
 {
-    /// <summary>Writes daily text log files (Log_yyyyMMdd.txt) into LogFolder.</summary>
+    /// <summary>
+    /// Writes daily text log files (Log_yyyyMMdd.txt) into LogFolder.
+    /// </summary>
     public static class Log
     {
         public enum Type
@@ -14,9 +16,11 @@ namespace Common
             Error
         }
 
-        private static readonly object sLock = new object();
+        private static readonly object mLock = new object();
 
-        /// <summary>Folder of the log files; the start sets it.</summary>
+        /// <summary>
+        /// Folder of the log files; the start sets it.
+        /// </summary>
         public static string LogFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Logs");
 
         private static string GetLogPath(DateTime day)
@@ -37,7 +41,7 @@ namespace Common
         public static void Write(Type type, string message)
         {
             DateTime now = DateTime.Now;
-            lock (sLock)
+            lock (mLock)
             {
                 Directory.CreateDirectory(LogFolder);
                 File.AppendAllText(GetLogPath(now), $"{now:yyyy-MM-dd HH:mm:ss.fff} {type}: {message}{Environment.NewLine}");

@@ -2,7 +2,9 @@ using System.ComponentModel;
 
 namespace Common
 {
-    /// <summary>Base for classes that report property changes.</summary>
+    /// <summary>
+    /// Base for classes that report property changes.
+    /// </summary>
     public abstract class NotifyPropertyChangedBase : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;

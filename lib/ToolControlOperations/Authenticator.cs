@@ -11,11 +11,15 @@ namespace ToolControlOperations
             user = null;
             domain = null;
             if (string.IsNullOrWhiteSpace(name))
+            {
                 return false;
+            }
             int separator = name.LastIndexOf('\\');
             user = name.Substring(separator + 1);
             if (separator > 0)
+            {
                 domain = name.Substring(0, separator);
+            }
             return user.Length > 0;
         }
     }

@@ -2,7 +2,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlSystem
 {
-    /// <summary>A condition code raised at a program location, with details.</summary>
+    /// <summary>
+    /// A condition code raised at a program location, with details.
+    /// </summary>
     public class ConditionInfo
     {
         public ConditionInfo(ConditionCodes code, ConditionLocations location, string details)
@@ -18,7 +20,9 @@ namespace ToolControlSystem
 
         public string Details { get; }
 
-        /// <summary>Text for developers and logs.</summary>
+        /// <summary>
+        /// Text for developers and logs.
+        /// </summary>
         public string DevInfo()
         {
             return $"{Condition} at {Location}: {Details}";

@@ -5,7 +5,9 @@ using System.ComponentModel;
 
 namespace ToolControlSystem
 {
-    /// <summary>ObservableCollection that can replace its contents with one Reset notification.</summary>
+    /// <summary>
+    /// ObservableCollection that can replace its contents with one Reset notification.
+    /// </summary>
     public class ObservableCollectionRange<T> : ObservableCollection<T>
     {
         private readonly object mCollectionLock;

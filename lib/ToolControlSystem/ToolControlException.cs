@@ -2,7 +2,9 @@ using System;
 
 namespace ToolControlSystem
 {
-    /// <summary>Exception carrying a ConditionInfo.</summary>
+    /// <summary>
+    /// Exception carrying a ConditionInfo.
+    /// </summary>
     public class ToolControlException : Exception
     {
         public ToolControlException(ConditionInfo condition)

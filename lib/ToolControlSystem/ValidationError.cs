@@ -1,6 +1,8 @@
 namespace ToolControlSystem
 {
-    /// <summary>A validation failure of one property.</summary>
+    /// <summary>
+    /// A validation failure of one property.
+    /// </summary>
     public class ValidationError
     {
         public ValidationError(string propertyName, string message)
@@ -13,7 +15,9 @@ namespace ToolControlSystem
 
         public string Message { get; }
 
-        /// <summary>Text shown to the user.</summary>
+        /// <summary>
+        /// Text shown to the user.
+        /// </summary>
         public string ToDisplayString()
         {
             return Message;

@@ -1,6 +1,8 @@
 namespace ToolControlGUI.AdminClient
 {
-    /// <summary>A part of an object editor screen.</summary>
+    /// <summary>
+    /// A part of an object editor screen.
+    /// </summary>
     public interface IObjectEditorSubUI
     {
     }

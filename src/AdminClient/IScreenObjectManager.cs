@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlGUI.AdminClient
 {
-    /// <summary>Supplies the objects a ScreenManagerOverlayVM offers.</summary>
+    /// <summary>
+    /// Supplies the objects a ScreenManagerOverlayVM offers.
+    /// </summary>
     public interface IScreenObjectManager
     {
         List<IScreenObject> GetScreenObjects();

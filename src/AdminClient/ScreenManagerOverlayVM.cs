@@ -52,7 +52,9 @@ namespace ToolControlGUI.AdminClient
 
         public int PageSize { get; } = 8;
 
-        /// <summary>Index of the first item shown.</summary>
+        /// <summary>
+        /// Index of the first item shown.
+        /// </summary>
         public int PageOffset
         {
             get => mPageOffset;
@@ -70,7 +72,9 @@ namespace ToolControlGUI.AdminClient
         public ObservableCollectionRange<SelectableScreenObject> Items => mItems ?? (mItems = new ObservableCollectionRange<SelectableScreenObject>(
             Manager.GetScreenObjects().Select(o => new SelectableScreenObject(new ScreenObjectSelectorDisplay(o, PickCommand)))));
 
-        /// <summary>Parameter: the IScreenObject picked.</summary>
+        /// <summary>
+        /// Parameter: the IScreenObject picked.
+        /// </summary>
         public ICommand PickCommand { get; }
         public ICommand CancelCommand { get; }
         public ICommand PreviousPageCommand { get; }

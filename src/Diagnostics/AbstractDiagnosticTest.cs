@@ -4,7 +4,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlGUI.Diagnostics
 {
-    /// <summary>One diagnostic check; Finish derives its state from its result.</summary>
+    /// <summary>
+    /// One diagnostic check; Finish derives its state from its result.
+    /// </summary>
     public abstract class AbstractDiagnosticTest : NotifyPropertyChangedBase
     {
         private DiagnosticsTestStateValues mCurrentState = DiagnosticsTestStateValues.NotRun;
@@ -32,7 +34,9 @@ namespace ToolControlGUI.Diagnostics
             }
         }
 
-        /// <summary>Passed for ConditionCodes.None; otherwise Info, Warning or Failed as the test is flagged.</summary>
+        /// <summary>
+        /// Passed for ConditionCodes.None; otherwise Info, Warning or Failed as the test is flagged.
+        /// </summary>
         public virtual void SetCurrentState(ConditionInfo result)
         {
             if (result.Condition == ConditionCodes.None)

@@ -11,7 +11,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlGUI.MasterTools
 {
-    /// <summary>The master tools of the local database whose issue behaviour is one of those allowed.</summary>
+    /// <summary>
+    /// The master tools of the local database whose issue behaviour is one of those allowed.
+    /// </summary>
     public class MasterToolsManagerTypeConstrained : IScreenObjectManager
     {
         private readonly IDisplayManagerInfo mInfo;

@@ -4,7 +4,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlGUI.ServiceInterface
 {
-    /// <summary>Gets the service's own logs of a time range, zipped, from the stream service.</summary>
+    /// <summary>
+    /// Gets the service's own logs of a time range, zipped, from the stream service.
+    /// </summary>
     public class ServiceLogGetter
     {
         private readonly IFileStreamService mStreamInterface;
@@ -18,7 +20,9 @@ namespace ToolControlGUI.ServiceInterface
             this.mEndTime = endTime;
         }
 
-        /// <summary>A new zip stream on each read; the reader disposes it.</summary>
+        /// <summary>
+        /// A new zip stream on each read; the reader disposes it.
+        /// </summary>
         public Stream TheStream
         {
             get

@@ -4,7 +4,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlGUI.ServiceInterface
 {
-    /// <summary>Gets the file a transfer request names from the stream service.</summary>
+    /// <summary>
+    /// Gets the file a transfer request names from the stream service.
+    /// </summary>
     public class ServiceStreamGetter
     {
         private readonly IFileStreamService mStreamInterface;
@@ -16,7 +18,9 @@ namespace ToolControlGUI.ServiceInterface
             this.mRequest = request;
         }
 
-        /// <summary>A new stream of the file on each read; the reader disposes it.</summary>
+        /// <summary>
+        /// A new stream of the file on each read; the reader disposes it.
+        /// </summary>
         public Stream TheStream
         {
             get

@@ -33,7 +33,9 @@ namespace ToolControlGUI.Shared
             Activate();
         }
 
-        /// <summary>Called once the overlay is shown.</summary>
+        /// <summary>
+        /// Called once the overlay is shown.
+        /// </summary>
         public virtual void Activate()
         {
         }

@@ -43,7 +43,9 @@ namespace ToolControlGUI.Shared
         public ICommand FinishCommand { get; }
         public ICommand CancelCommand { get; }
 
-        /// <summary>Help, QR, diagnostics, settings and advance are not offered on these overlays (null).</summary>
+        /// <summary>
+        /// Help, QR, diagnostics, settings and advance are not offered on these overlays (null).
+        /// </summary>
         public ICommand HelpCommand { get; }
         public ICommand QrCommand { get; }
         public ICommand DiagnosticsCommand { get; }
@@ -54,7 +56,9 @@ namespace ToolControlGUI.Shared
         {
             base.Activate();
             if (mTimeoutSeconds > 0)
+            {
                 mTimeoutTimer = new Timer(_ => OnTimeout(), null, mTimeoutSeconds * 1000, Timeout.Infinite);
+            }
         }
 
         private void OnTimeout()

@@ -6,7 +6,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlGUI.Shared
 {
-    /// <summary>Which error handler reports a command's exceptions.</summary>
+    /// <summary>
+    /// Which error handler reports a command's exceptions.
+    /// </summary>
     public enum HandlerType
     {
         DisplayOverlay_Background
@@ -35,7 +37,9 @@ namespace ToolControlGUI.Shared
         public Func<object, bool> CanExecuteDelegate { get; set; }
         public Action<object> ExecuteDelegate { get; set; }
 
-        /// <summary>WPF re-queries CanExecute when its input changes.</summary>
+        /// <summary>
+        /// WPF re-queries CanExecute when its input changes.
+        /// </summary>
         public event EventHandler CanExecuteChanged
         {
             add { CommandManager.RequerySuggested += value; }
@@ -47,9 +51,13 @@ namespace ToolControlGUI.Shared
         public void Execute(object parameter)
         {
             if (mExecuteInBackground)
+            {
                 Task.Run(() => Run(parameter));
+            }
             else
+            {
                 Run(parameter);
+            }
         }
 
         private void Run(object parameter)

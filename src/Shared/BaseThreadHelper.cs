@@ -10,27 +10,31 @@ namespace ToolControlGUI.Shared
     /// </summary>
     public static class BaseThreadHelper
     {
-        private static SynchronizationContext sUIContext;
-        private static int sUIThreadId;
+        private static SynchronizationContext mUIContext;
+        private static int mUIThreadId;
 
-        /// <summary>Called by the start on the UI thread.</summary>
+        /// <summary>
+        /// Called by the start on the UI thread.
+        /// </summary>
         public static void SetUIContext(SynchronizationContext context)
         {
-            sUIContext = context;
-            sUIThreadId = Environment.CurrentManagedThreadId;
+            mUIContext = context;
+            mUIThreadId = Environment.CurrentManagedThreadId;
         }
 
-        /// <summary>Runs the action on the UI thread and waits; its exception is rethrown on the calling thread.</summary>
+        /// <summary>
+        /// Runs the action on the UI thread and waits; its exception is rethrown on the calling thread.
+        /// </summary>
         public static void RunOnUIThread(Action action)
         {
-            if (sUIContext == null || Environment.CurrentManagedThreadId == sUIThreadId)
+            if (mUIContext == null || Environment.CurrentManagedThreadId == mUIThreadId)
             {
                 action();
                 return;
             }
 
             ExceptionDispatchInfo error = null;
-            sUIContext.Send(_ =>
+            mUIContext.Send(_ =>
             {
                 try
                 {
@@ -49,13 +53,13 @@ namespace ToolControlGUI.Shared
         /// </summary>
         public static void RefreshOnUIThread(ICollectionView view)
         {
-            if (sUIContext == null || Environment.CurrentManagedThreadId == sUIThreadId)
+            if (mUIContext == null || Environment.CurrentManagedThreadId == mUIThreadId)
             {
                 view.Refresh();
                 return;
             }
 
-            sUIContext.Post(_ => view.Refresh(), null);
+            mUIContext.Post(_ => view.Refresh(), null);
         }
     }
 }

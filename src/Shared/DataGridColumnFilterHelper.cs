@@ -16,12 +16,16 @@ namespace ToolControlGUI.Shared
             ApplyFilterDelegate = RowMatches;
         }
 
-        /// <summary>Raised whenever a column filter changes.</summary>
+        /// <summary>
+        /// Raised whenever a column filter changes.
+        /// </summary>
         public event Action RefreshFilterEvent;
 
         public Dictionary<string, MultiTermFilter> ColumnFilters { get; } = new Dictionary<string, MultiTermFilter>();
 
-        /// <summary>Row predicate: a DataRowView or an object with a property per column name.</summary>
+        /// <summary>
+        /// Row predicate: a DataRowView or an object with a property per column name.
+        /// </summary>
         public Predicate<object> ApplyFilterDelegate { get; }
 
         public bool IsFiltered => ColumnFilters.Values.Any(f => f.IsActive);
@@ -49,7 +53,9 @@ namespace ToolControlGUI.Shared
             RefreshFilterEvent?.Invoke();
         }
 
-        /// <summary>DataView.RowFilter expression: each term of each column LIKE '%term%', joined by AND.</summary>
+        /// <summary>
+        /// DataView.RowFilter expression: each term of each column LIKE '%term%', joined by AND.
+        /// </summary>
         public string GetRowFilterString()
         {
             return string.Join(" AND ", ColumnFilters.SelectMany(cf => cf.Value.Terms.Select(t =>

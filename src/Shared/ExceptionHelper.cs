@@ -23,7 +23,9 @@ namespace ToolControlGUI.Shared
             }
         }
 
-        /// <summary>Returns the function's result, or default(T) when it threw.</summary>
+        /// <summary>
+        /// Returns the function's result, or default(T) when it threw.
+        /// </summary>
         public static T ExceptionDisplayHandler<T>(ConditionLocations location, IDisplayManagerInfo info, Func<T> func)
         {
             T result = default(T);

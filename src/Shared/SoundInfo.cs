@@ -3,7 +3,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlGUI.Shared
 {
-    /// <summary>A sound to play and the text it speaks.</summary>
+    /// <summary>
+    /// A sound to play and the text it speaks.
+    /// </summary>
     public class SoundInfo
     {
         public enum PlayOptions

@@ -8,7 +8,9 @@ namespace ToolControlGUI.Shared
 {
     public static class ThreadHelper
     {
-        /// <summary>Runs the action on the UI thread and waits; exceptions come back on the calling thread.</summary>
+        /// <summary>
+        /// Runs the action on the UI thread and waits; exceptions come back on the calling thread.
+        /// </summary>
         public static void LaunchOnUIThreadWithExceptionsOnCallingThread(this Action action)
         {
             BaseThreadHelper.RunOnUIThread(action);
@@ -19,7 +21,9 @@ namespace ToolControlGUI.Shared
             BaseThreadHelper.RunOnUIThread(() => view.MoveCurrentTo(item));
         }
 
-        /// <summary>Runs the action on the thread pool and logs its exception.</summary>
+        /// <summary>
+        /// Runs the action on the thread pool and logs its exception.
+        /// </summary>
         public static Task BackgroundTaskWithExceptionLoggingAsync(Action action)
         {
             return Task.Run(() =>
@@ -35,7 +39,9 @@ namespace ToolControlGUI.Shared
             });
         }
 
-        /// <summary>Runs the action on the thread pool; an exception is logged and shown as ExceptionHelper does.</summary>
+        /// <summary>
+        /// Runs the action on the thread pool; an exception is logged and shown as ExceptionHelper does.
+        /// </summary>
         public static Task BackgroundTaskWithDisplayHandler(ConditionLocations location, IDisplayManagerInfo info, Action action, Action<Exception> onException)
         {
             return Task.Run(() => ExceptionHelper.ExceptionDisplayHandler(location, info, action, onException));

@@ -2,7 +2,9 @@ using System.Windows;
 
 namespace ToolControlGUI.Shared
 {
-    /// <summary>Event data of TimeSelectedChangedEventHandler.</summary>
+    /// <summary>
+    /// Event data of TimeSelectedChangedEventHandler.
+    /// </summary>
     public class TimeSelectedChangedRoutedEventArgs : RoutedEventArgs
     {
     }

@@ -4,7 +4,9 @@ using System.Windows.Controls;
 
 namespace ToolControlGUI.Shared
 {
-    /// <summary>On-screen keyboard; key presses edit the text, or the PasswordBox while the text is hidden.</summary>
+    /// <summary>
+    /// On-screen keyboard; key presses edit the text, or the PasswordBox while the text is hidden.
+    /// </summary>
     public partial class TouchScreenKeyboardOverlayView : UserControl
     {
         public TouchScreenKeyboardOverlayView()

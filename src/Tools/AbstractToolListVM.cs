@@ -41,7 +41,9 @@ namespace ToolControlGUI.Tools
             BuildToolsList(filteredLocationId);
         }
 
-        /// <summary>Sorts after those a subclass adds first.</summary>
+        /// <summary>
+        /// Sorts after those a subclass adds first.
+        /// </summary>
         protected virtual void ToolsViewAddSorts()
         {
             new Action(() =>
@@ -57,7 +59,9 @@ namespace ToolControlGUI.Tools
 
         protected abstract void RefreshSpecialHandler(bool refreshWasPerformedByUser);
 
-        /// <summary>Updates what the subclass derives from the tools, then re-applies the view's filter and sorts.</summary>
+        /// <summary>
+        /// Updates what the subclass derives from the tools, then re-applies the view's filter and sorts.
+        /// </summary>
         public void Refresh(bool refreshWasPerformedByUser)
         {
             RefreshSpecialHandler(refreshWasPerformedByUser);

@@ -15,7 +15,9 @@ namespace ToolControlGUI.Tools
         private readonly bool mSupportsSave;
         private readonly bool mSupportsUndo;
 
-        /// <summary>The view navigated through; null when the overlay was opened on one tool.</summary>
+        /// <summary>
+        /// The view navigated through; null when the overlay was opened on one tool.
+        /// </summary>
         protected ICollectionView mToolCollectionView;
 
         public ToolChangeVM ToolChangeVM { get; protected set; }
@@ -62,7 +64,9 @@ namespace ToolControlGUI.Tools
             };
         }
 
-        /// <summary>Shows the view's current item (a ToolDisplay, or anything else when there is none).</summary>
+        /// <summary>
+        /// Shows the view's current item (a ToolDisplay, or anything else when there is none).
+        /// </summary>
         protected abstract void ChangeSelectedTool(object collectionCurrentSelection);
 
         protected void SelectedToolChanged(ToolDisplay tool)
@@ -72,14 +76,18 @@ namespace ToolControlGUI.Tools
             OnPropertyChanged(nameof(IsChanged));
         }
 
-        /// <summary>Called before the selected tool is replaced or the overlay closes.</summary>
+        /// <summary>
+        /// Called before the selected tool is replaced or the overlay closes.
+        /// </summary>
         protected virtual void CleanupSelectedTool()
         {
         }
 
         public virtual bool IsChanged => ToolChangeVM?.SelectedToolDisplay?.IsChanged == true;
 
-        /// <summary>True when the changes were saved; here nothing is saved.</summary>
+        /// <summary>
+        /// True when the changes were saved; here nothing is saved.
+        /// </summary>
         protected virtual bool SaveChangesCommandExecute()
         {
             return false;
@@ -89,7 +97,9 @@ namespace ToolControlGUI.Tools
         {
         }
 
-        /// <summary>Past either end of the view there is no current item, which the subclasses treat as no tool.</summary>
+        /// <summary>
+        /// Past either end of the view there is no current item, which the subclasses treat as no tool.
+        /// </summary>
         private void Navigate(bool forward)
         {
             if (forward)
@@ -103,7 +113,9 @@ namespace ToolControlGUI.Tools
             ChangeSelectedTool(mToolCollectionView.CurrentItem);
         }
 
-        /// <summary>The selection is cleared, so code after a close sees no tool.</summary>
+        /// <summary>
+        /// The selection is cleared, so code after a close sees no tool.
+        /// </summary>
         protected override void OnFinished()
         {
             CleanupSelectedTool();

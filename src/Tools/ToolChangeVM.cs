@@ -34,7 +34,9 @@ namespace ToolControlGUI.Tools
             mSelectedTabIndex = initiallySelectStatusTab ? StatusTabIndex : 0;
         }
 
-        /// <summary>Null when no tool is selected.</summary>
+        /// <summary>
+        /// Null when no tool is selected.
+        /// </summary>
         public ToolDisplay SelectedToolDisplay
         {
             get => mSelectedToolDisplay;
@@ -48,7 +50,9 @@ namespace ToolControlGUI.Tools
 
         public bool CanEditInfo => mSupportsInfoEdit && !mStatusEditOnly && SelectedToolDisplay != null;
 
-        /// <summary>0 the information tab, 1 the status tab.</summary>
+        /// <summary>
+        /// 0 the information tab, 1 the status tab.
+        /// </summary>
         public int SelectedTabIndex
         {
             get => mSelectedTabIndex;

@@ -6,7 +6,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlGUI.Tools
 {
-    /// <summary>The main screen's tool list of a location, counted for the filtered employee and for all users.</summary>
+    /// <summary>
+    /// The main screen's tool list of a location, counted for the filtered employee and for all users.
+    /// </summary>
     public class ToolDisplayListVM : AbstractToolDisplayListVM
     {
         public ToolDisplayListVM(IDisplayManagerInfo info, WcfEmployee filteredEmployee, int filteredLocationId)
@@ -15,13 +17,17 @@ namespace ToolControlGUI.Tools
             Refresh(refreshWasPerformedByUser: false);
         }
 
-        /// <summary>Opens the search on the tools that need verifying or confirming.</summary>
+        /// <summary>
+        /// Opens the search on the tools that need verifying or confirming.
+        /// </summary>
         protected override void HandleOnDemandConfirmVerificationRequest()
         {
             LaunchToolSearchVM(FilterInventoryPreActivateModes.NeedsVerifyOrConfirm);
         }
 
-        /// <summary>Tools with a status that needs verifying or confirming; with an employee, only those issued to them.</summary>
+        /// <summary>
+        /// Tools with a status that needs verifying or confirming; with an employee, only those issued to them.
+        /// </summary>
         protected override IEnumerable<ToolDisplay> VerificationOnDemandCandidates(int? employeeId)
         {
             return Tools.Where(t => t.NeedsVerifyOrConfirm && (employeeId == null || t.IsIssuedForEmployee(employeeId.Value)));

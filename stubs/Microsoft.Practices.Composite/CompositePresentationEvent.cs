@@ -5,7 +5,9 @@ using Microsoft.Practices.Composite.Events;
 
 namespace Microsoft.Practices.Composite.Presentation.Events
 {
-    /// <summary>Thread a subscriber is called on.</summary>
+    /// <summary>
+    /// Thread a subscriber is called on.
+    /// </summary>
     public enum ThreadOption
     {
         PublisherThread,
@@ -13,7 +15,9 @@ namespace Microsoft.Practices.Composite.Presentation.Events
         BackgroundThread
     }
 
-    /// <summary>Event with a payload; subscribers are held by strong reference.</summary>
+    /// <summary>
+    /// Event with a payload; subscribers are held by strong reference.
+    /// </summary>
     public class CompositePresentationEvent<TPayload> : EventBase
     {
         private readonly List<KeyValuePair<Action<TPayload>, ThreadOption>> mSubscribers = new List<KeyValuePair<Action<TPayload>, ThreadOption>>();

@@ -6,20 +6,28 @@ using System.Threading;
 
 namespace Microsoft.Practices.Composite.Events
 {
-    /// <summary>Hands out one shared instance per event type.</summary>
+    /// <summary>
+    /// Hands out one shared instance per event type.
+    /// </summary>
     public interface IEventAggregator
     {
         TEvent GetEvent<TEvent>() where TEvent : EventBase, new();
     }
 
-    /// <summary>Base of all aggregated events.</summary>
+    /// <summary>
+    /// Base of all aggregated events.
+    /// </summary>
     public abstract class EventBase
     {
-        /// <summary>Context that UIThread subscribers run on; null runs them inline.</summary>
+        /// <summary>
+        /// Context that UIThread subscribers run on; null runs them inline.
+        /// </summary>
         internal SynchronizationContext UiContext { get; set; }
     }
 
-    /// <summary>Event aggregator; UIThread subscribers use the SynchronizationContext current when it was made.</summary>
+    /// <summary>
+    /// Event aggregator; UIThread subscribers use the SynchronizationContext current when it was made.
+    /// </summary>
     public class EventAggregator : IEventAggregator
     {
         private readonly Dictionary<Type, EventBase> mEvents = new Dictionary<Type, EventBase>();

@@ -21,7 +21,9 @@ namespace ToolControlService
         {
             string serialNumber;
             lock (mRecords)
+            {
                 serialNumber = Records<WcfDevice>(DbStreamDataTypes.Device).First(d => d.InventoryLocationId == deviceLocationId).SerialNumber;
+            }
             var accepted = CopyRequest(request, request.Type, request.TypeIndex, request.FileName);
             accepted.SerialNumber = serialNumber;
 
@@ -32,7 +34,9 @@ namespace ToolControlService
                 // one part per log file, counting down; TypeIndex 0 marks the last part, sent even when no log is in range
                 var logs = LogsOfDays(new FileTypesLocator(accepted, deviceFolder, false).FullPath, request.StartTime, request.EndTime);
                 for (int part = Math.Max(logs.Count, 1) - 1; part >= 0; part--)
+                {
                     uploads.Add(Upload(accepted, FileTypes.LogsDiagnosticsZipped, part, deviceFolder, logs.Skip(logs.Count - 1 - part).Take(1)));
+                }
             }
             else
             {
@@ -44,15 +48,21 @@ namespace ToolControlService
                 };
                 string path = new FileTypesLocator(accepted, deviceFolder, false).FullPath;
                 if (File.Exists(path))
+                {
                     uploads.Add(Upload(accepted, zippedTypes[request.Type], request.TypeIndex, deviceFolder, new[] { path }));
+                }
             }
 
             if (uploads.Count > 0)
+            {
                 mEventManager.GetEvent<FileTransferRequestUpdateEvent>().Publish(uploads.ToArray());
+            }
             return accepted;
         }
 
-        /// <summary>A device data file, or a zip a device uploaded; FolderDoesNotExist when the device lacks its folder.</summary>
+        /// <summary>
+        /// A device data file, or a zip a device uploaded; FolderDoesNotExist when the device lacks its folder.
+        /// </summary>
         public Stream FileTransferStream(WcfFileTransferRequest request)
         {
             return File.OpenRead(new FileTypesLocator(request, Path.Combine(mFilesFolder, request.SerialNumber), true).FullPath);
@@ -62,13 +72,19 @@ namespace ToolControlService
         {
             var stream = new MemoryStream();
             using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+            {
                 foreach (string log in LogsOfDays(Path.Combine(mFilesFolder, "Service"), startTime, endTime))
+                {
                     zip.CreateEntryFromFile(log, "Service/" + Path.GetFileName(log));
+                }
+            }
             stream.Position = 0;
             return stream;
         }
 
-        /// <summary>The daily logs in the folder of the local days that start before endTime and end after startTime.</summary>
+        /// <summary>
+        /// The daily logs in the folder of the local days that start before endTime and end after startTime.
+        /// </summary>
         private static List<string> LogsOfDays(string folder, DateTime startTime, DateTime endTime)
         {
             var logs = new List<string>();
@@ -76,20 +92,28 @@ namespace ToolControlService
             {
                 string path = Path.Combine(folder, "Log_" + day.ToString("yyyyMMdd") + ".txt");
                 if (File.Exists(path))
+                {
                     logs.Add(path);
+                }
             }
             return logs;
         }
 
-        /// <summary>Zips the files below the device folder into its Uploads folder, entries under the serial number.</summary>
+        /// <summary>
+        /// Zips the files below the device folder into its Uploads folder, entries under the serial number.
+        /// </summary>
         private static WcfFileTransferRequest Upload(WcfFileTransferRequest accepted, FileTypes type, int typeIndex, string deviceFolder, IEnumerable<string> files)
         {
             var upload = CopyRequest(accepted, type, typeIndex, $"{type}.{typeIndex}.{Guid.NewGuid():N}.zip");
             string zipPath = new FileTypesLocator(upload, deviceFolder, false).FullPath;
             Directory.CreateDirectory(Path.GetDirectoryName(zipPath));
             using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
+            {
                 foreach (string file in files)
+                {
                     zip.CreateEntryFromFile(file, accepted.SerialNumber + "/" + Path.GetRelativePath(deviceFolder, file).Replace('\\', '/'));
+                }
+            }
             return upload;
         }
 

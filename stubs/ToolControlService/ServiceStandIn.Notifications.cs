@@ -7,7 +7,9 @@ namespace ToolControlService
 {
     public partial class ServiceStandIn
     {
-        /// <summary>A new notification (Id 0) gets the next free Id; the record then replaces any with its Id.</summary>
+        /// <summary>
+        /// A new notification (Id 0) gets the next free Id; the record then replaces any with its Id.
+        /// </summary>
         public void NotificationUpdate(WcfNotificationUpdate notification)
         {
             lock (mRecords)
@@ -25,7 +27,9 @@ namespace ToolControlService
                 notifications.RemoveAll(n => n.Id == record.Id);
                 notifications.Add(record);
                 using (var connection = OpenProgramDb())
+                {
                     new NotificationsDb(connection, false).Add(record);
+                }
                 SaveRecords();
             }
         }
@@ -36,7 +40,9 @@ namespace ToolControlService
             {
                 Records<WcfNotification>(DbStreamDataTypes.Notifications).RemoveAll(n => n.Id == notificationId);
                 using (var connection = OpenProgramDb())
+                {
                     new NotificationsDb(connection, false).Delete(notificationId);
+                }
                 SaveRecords();
             }
         }

@@ -8,7 +8,9 @@ namespace ToolControlService
 {
     public partial class ServiceStandIn
     {
-        /// <summary>The edited tool record replaces the old one; a new status (Id 0) gets the next free Id.</summary>
+        /// <summary>
+        /// The edited tool record replaces the old one; a new status (Id 0) gets the next free Id.
+        /// </summary>
         public void ToolUpdate(WcfToolUpdate update)
         {
             lock (mRecords)
@@ -20,7 +22,9 @@ namespace ToolControlService
                 foreach (var status in update.ToolStatusChanges)
                 {
                     if (status.Id == 0)
+                    {
                         status.Id = statuses.Select(s => s.Id).DefaultIfEmpty().Max() + 1;
+                    }
                     statuses.RemoveAll(s => s.Id == status.Id);
                     statuses.Add(status);
                 }
@@ -34,7 +38,9 @@ namespace ToolControlService
             mEventManager.GetEvent<ToolUpdateEvent>().Publish(new List<int> { update.Tool.Id });
         }
 
-        /// <summary>Moves the tool instance to another master tool; both master tools' instances changed.</summary>
+        /// <summary>
+        /// Moves the tool instance to another master tool; both master tools' instances changed.
+        /// </summary>
         public void ToolInstanceChangeMasterToolUpdate(int toolId, int masterToolId, int? deviceLocationId)
         {
             int oldMasterToolId;
@@ -45,7 +51,9 @@ namespace ToolControlService
                 tool.MasterToolId = masterToolId;
                 tool.DeviceLocationID = deviceLocationId;
                 using (var connection = OpenProgramDb())
+                {
                     new ToolsDb(connection, false).Add(tool);
+                }
                 SaveRecords();
             }
             mEventManager.GetEvent<ToolUpdateEvent>().Publish(new List<int> { toolId });

@@ -26,8 +26,10 @@ namespace ToolControlService
 {
     public partial class ServiceStandIn : IAdminClientService, IFileStreamService
     {
-        /// <summary>The record type the service streams for each data type (ServiceParameter is one object).</summary>
-        private static readonly Dictionary<DbStreamDataTypes, Type> RecordTypes = new Dictionary<DbStreamDataTypes, Type>
+        /// <summary>
+        /// The record type the service streams for each data type (ServiceParameter is one object).
+        /// </summary>
+        private static readonly Dictionary<DbStreamDataTypes, Type> mRecordTypes = new Dictionary<DbStreamDataTypes, Type>
         {
             { DbStreamDataTypes.AuditType, typeof(WcfAuditType) },
             { DbStreamDataTypes.AuditTypeLocations, typeof(WcfIdRelation) },
@@ -82,7 +84,9 @@ namespace ToolControlService
             { DbStreamDataTypes.Verification, typeof(WcfVerification) },
         };
 
-        /// <summary>The service's records per data type, each a List of its record type. Lock it while using them.</summary>
+        /// <summary>
+        /// The service's records per data type, each a List of its record type. Lock it while using them.
+        /// </summary>
         private readonly Dictionary<DbStreamDataTypes, IList> mRecords = new Dictionary<DbStreamDataTypes, IList>();
         private readonly WcfServiceParameters mParameters;
         private readonly string mDataFile;
@@ -103,7 +107,7 @@ namespace ToolControlService
 
             using (var document = JsonDocument.Parse(File.ReadAllText(dataFile)))
             {
-                foreach (var pair in RecordTypes)
+                foreach (var pair in mRecordTypes)
                 {
                     var listType = typeof(List<>).MakeGenericType(pair.Value);
                     mRecords[pair.Key] = document.RootElement.TryGetProperty(pair.Key.ToString(), out var element)
@@ -129,7 +133,9 @@ namespace ToolControlService
             return (List<T>)mRecords[type];
         }
 
-        /// <summary>An open connection to the program's database.</summary>
+        /// <summary>
+        /// An open connection to the program's database.
+        /// </summary>
         private DbConnection OpenProgramDb()
         {
             var connection = DalFactory.GetDbConnection(mProgramDb);
@@ -141,7 +147,9 @@ namespace ToolControlService
         {
             var stream = new MemoryStream();
             lock (mRecords)
+            {
                 new BinaryFormatter().Serialize(stream, StreamData(request));
+            }
             stream.Position = 0;
             return stream;
         }
@@ -149,7 +157,9 @@ namespace ToolControlService
         private object StreamData(WcfDbStreamRequest request)
         {
             if (request.DataType == DbStreamDataTypes.ServiceParameter)
+            {
                 return mParameters;
+            }
 
             IList records;
             if (request is WcfToolDisplay_DropOffCandidate_StreamRequest dropOff)
@@ -159,19 +169,30 @@ namespace ToolControlService
                 records = ToolDisplays().Where(d => issuedToolIds.Contains(d.Tool.Id)).ToList();
             }
             else if (request is WcfToolDisplay_IssuedToolLockOut_StreamRequest)
-                records = new List<WcfToolDisplay>(); // the data file holds no lock-out settings, so no issued tool is locked out
+            {
+                // the data file holds no lock-out settings, so no issued tool is locked out
+                records = new List<WcfToolDisplay>();
+            }
             else if (request.DataType == DbStreamDataTypes.ToolDisplay_Key)
+            {
                 records = ToolDisplays();
+            }
             else
+            {
                 records = mRecords[request.DataType];
+            }
 
             if (request.DataKey == null)
+            {
                 return records;
+            }
             foreach (var record in records)
             {
                 var key = record is WcfToolDisplay display ? display.Tool.Id : (int)record.GetType().GetProperty("Id").GetValue(record);
                 if (key == request.DataKey)
+                {
                     return record;
+                }
             }
             throw new ToolControlException(new ConditionInfo(ConditionCodes.DbReadNoRecord, ConditionLocations.StreamDbItems,
                 $"{request.DataType} {request.DataKey}"));
@@ -199,19 +220,29 @@ namespace ToolControlService
                 var employee = Records<WcfEmployee>(DbStreamDataTypes.Employee)
                     .FirstOrDefault(e => string.Equals(e.UserName, accountName, StringComparison.OrdinalIgnoreCase));
                 if (employee == null)
+                {
                     return AuthenticationResult.NotSystemUser;
+                }
                 if (string.IsNullOrEmpty(password))
+                {
                     return mParameters.AuthenticationMode == AuthenticationMode.Windows ? AuthenticationResult.Success : AuthenticationResult.PasswordBlank;
+                }
                 if (SaltedHasher.GetHash(password, employee.Salt) != employee.PasswordHash)
+                {
                     return AuthenticationResult.AuthFailed;
+                }
 
                 bool expired = employee.PasswordChanged == null;
                 if (newPassword == null)
+                {
                     return expired ? AuthenticationResult.PasswordExpired : AuthenticationResult.Success;
+                }
 
                 var newHash = SaltedHasher.GetHash(newPassword, employee.Salt);
                 if (newHash == employee.PasswordHash)
+                {
                     return AuthenticationResult.PasswordMatchesLast;
+                }
                 employee.PasswordHash = newHash;
                 employee.PasswordChanged = DateTime.UtcNow;
                 SaveRecords();

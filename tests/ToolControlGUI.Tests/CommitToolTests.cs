@@ -14,7 +14,9 @@ using Xunit;
 
 namespace ToolControlGUI.Tests
 {
-    /// <summary>Data: tool 1 is of a calibrated master tool (1), tool 2 of a returnable one (2), tool 3 of a consumable one (3).</summary>
+    /// <summary>
+    /// Data: tool 1 is of a calibrated master tool (1), tool 2 of a returnable one (2), tool 3 of a consumable one (3).
+    /// </summary>
     public class CommitToolTests
     {
         private static CommitToolOverlayVM Open(TestEnvironment env, int toolId)
@@ -25,12 +27,16 @@ namespace ToolControlGUI.Tests
             return overlay;
         }
 
-        /// <summary>Update events are handled on the thread pool.</summary>
+        /// <summary>
+        /// Update events are handled on the thread pool.
+        /// </summary>
         private static void WaitFor(Func<bool> condition)
         {
             var deadline = DateTime.UtcNow.AddSeconds(10);
             while (!condition() && DateTime.UtcNow < deadline)
+            {
                 Thread.Sleep(20);
+            }
             Assert.True(condition());
         }
 
@@ -102,11 +108,13 @@ namespace ToolControlGUI.Tests
 
                 var overlay = Open(env, 2);
                 using (DbConnection connection = DalFactory.GetDbConnection(env.Db))
-                using (var command = connection.CreateCommand())
                 {
-                    connection.Open();
-                    command.CommandText = "DELETE FROM Tools WHERE Id = 2";
-                    command.ExecuteNonQuery();
+                    using (var command = connection.CreateCommand())
+                    {
+                        connection.Open();
+                        command.CommandText = "DELETE FROM Tools WHERE Id = 2";
+                        command.ExecuteNonQuery();
+                    }
                 }
 
                 env.Events.GetEvent<ToolUpdateEvent>().Publish(new List<int> { 2 });

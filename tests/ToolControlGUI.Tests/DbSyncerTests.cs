@@ -35,28 +35,30 @@ namespace ToolControlGUI.Tests
         public void SyncWithService_FillsTheDatabaseTheJobsRead()
         {
             using (var env = new TestEnvironment())
-            using (var connection = Open(env))
             {
-                Assert.Equal(1, new TableGetter<WcfEmployee>(connection, "Employees").Select("UserName = $p0 COLLATE NOCASE", "JSMITH").Single().Id);
-                Assert.Equal(LocationTypes.BillDispenser, new WcfLocationGetter(connection).GetByPrimaryKey(2).LocationType);
-                Assert.Equal("BD-1001", new WcfDeviceGetter(connection).GetByInventoryLocationId(2).SerialNumber);
+                using (var connection = Open(env))
+                {
+                    Assert.Equal(1, new TableGetter<WcfEmployee>(connection, "Employees").Select("UserName = $p0 COLLATE NOCASE", "JSMITH").Single().Id);
+                    Assert.Equal(LocationTypes.BillDispenser, new WcfLocationGetter(connection).GetByPrimaryKey(2).LocationType);
+                    Assert.Equal("BD-1001", new WcfDeviceGetter(connection).GetByInventoryLocationId(2).SerialNumber);
 
-                var tools = new ToolDisplayGetter(connection, env.Info.UserDefinedFieldCache);
-                var wrench = tools.GetByPrimaryKey(1);
-                Assert.Equal(IssueBehavior.Calibrated, wrench.MasterTool.IssueBehavior);
-                Assert.Equal("A3", wrench.ToolInfo.UserDefinedValues["UserDefined01"]);
-                Assert.True(wrench.IsIssuedForEmployee(2));
-                Assert.True(tools.GetByPrimaryKey(2).IsStatusAlerted);
-                Assert.False(tools.GetByPrimaryKey(2).IsIssued);
+                    var tools = new ToolDisplayGetter(connection, env.Info.UserDefinedFieldCache);
+                    var wrench = tools.GetByPrimaryKey(1);
+                    Assert.Equal(IssueBehavior.Calibrated, wrench.MasterTool.IssueBehavior);
+                    Assert.Equal("A3", wrench.ToolInfo.UserDefinedValues["UserDefined01"]);
+                    Assert.True(wrench.IsIssuedForEmployee(2));
+                    Assert.True(tools.GetByPrimaryKey(2).IsStatusAlerted);
+                    Assert.False(tools.GetByPrimaryKey(2).IsIssued);
 
-                var parameters = new ServiceParametersDb(connection);
-                Assert.Equal("Shelf", parameters.GetServiceParameters().UserDefinedFieldTitleTool01);
-                Assert.Equal(AuthenticationMode.Forms, parameters.GetAuthenticationParams().Mode);
+                    var parameters = new ServiceParametersDb(connection);
+                    Assert.Equal("Shelf", parameters.GetServiceParameters().UserDefinedFieldTitleTool01);
+                    Assert.Equal(AuthenticationMode.Forms, parameters.GetAuthenticationParams().Mode);
 
-                Assert.Equal(new[] { "UserDefined01", "UserDefined02" },
-                    env.Info.UserDefinedFieldCache.GetAllUserDefinedFields(connection).Select(f => f.ColumnName));
-                Assert.Equal(new[] { ToolStatuses.Overdue, ToolStatuses.Damaged },
-                    new NotificationsDb(connection, false).GetForGroup(1).Single().EmailEvents);
+                    Assert.Equal(new[] { "UserDefined01", "UserDefined02" },
+                        env.Info.UserDefinedFieldCache.GetAllUserDefinedFields(connection).Select(f => f.ColumnName));
+                    Assert.Equal(new[] { ToolStatuses.Overdue, ToolStatuses.Damaged },
+                        new NotificationsDb(connection, false).GetForGroup(1).Single().EmailEvents);
+                }
             }
         }
 
@@ -64,16 +66,18 @@ namespace ToolControlGUI.Tests
         public void SyncWithService_AgainReplacesRowsAndKeepsUserDefinedColumns()
         {
             using (var env = new TestEnvironment())
-            using (var connection = Open(env))
             {
-                var steps = new List<string>();
-                var syncer = new DbSyncer(env.Info);
-                syncer.StatusUpdated += steps.Add;
-                syncer.SyncWithService(env.Service, connection);
+                using (var connection = Open(env))
+                {
+                    var steps = new List<string>();
+                    var syncer = new DbSyncer(env.Info);
+                    syncer.StatusUpdated += steps.Add;
+                    syncer.SyncWithService(env.Service, connection);
 
-                Assert.Contains(GUIStrings.Synchronization + ": " + GUIStrings.UserDefinedFields, steps);
-                Assert.Equal(4L, Scalar(connection, "SELECT COUNT(*) FROM Tools"));
-                Assert.Equal(2L, Scalar(connection, "SELECT COUNT(*) FROM pragma_table_info('Tools') WHERE name LIKE 'UserDefined%'"));
+                    Assert.Contains(GUIStrings.Synchronization + ": " + GUIStrings.UserDefinedFields, steps);
+                    Assert.Equal(4L, Scalar(connection, "SELECT COUNT(*) FROM Tools"));
+                    Assert.Equal(2L, Scalar(connection, "SELECT COUNT(*) FROM pragma_table_info('Tools') WHERE name LIKE 'UserDefined%'"));
+                }
             }
         }
 
@@ -81,12 +85,14 @@ namespace ToolControlGUI.Tests
         public void GetEmployeeCombinedPermissions_ComesFromTheEmployeesGroupProfilesAtTheLocation()
         {
             using (var env = new TestEnvironment())
-            using (var connection = Open(env))
             {
-                var profiles = new ProfileDb(connection);
-                Assert.True(profiles.GetEmployeeCombinedPermissions(1, 1)[(int)Permissions.DiagnosticsServiceLogs]);
-                Assert.False(profiles.GetEmployeeCombinedPermissions(1, 2)[(int)Permissions.DiagnosticsServiceLogs]);
-                Assert.False(profiles.GetEmployeeCombinedPermissions(2, 1)[(int)Permissions.DiagnosticsServiceLogs]);
+                using (var connection = Open(env))
+                {
+                    var profiles = new ProfileDb(connection);
+                    Assert.True(profiles.GetEmployeeCombinedPermissions(1, 1)[(int)Permissions.DiagnosticsServiceLogs]);
+                    Assert.False(profiles.GetEmployeeCombinedPermissions(1, 2)[(int)Permissions.DiagnosticsServiceLogs]);
+                    Assert.False(profiles.GetEmployeeCombinedPermissions(2, 1)[(int)Permissions.DiagnosticsServiceLogs]);
+                }
             }
         }
 

@@ -14,15 +14,17 @@ using Xunit;
 
 namespace ToolControlGUI.Tests
 {
-    /// <summary>The runs write Log.LogFolder, which other tests of the log share.</summary>
+    /// <summary>
+    /// The runs write Log.LogFolder, which other tests of the log share.
+    /// </summary>
     [Collection("Log.LogFolder")]
     public class DiagnosticsTests : IDisposable
     {
         private readonly string mOldLogFolder = Log.LogFolder;
         private const int DeviceLocationId = 2;
         private const string Serial = "BD-1001";
-        private static readonly DateTime Day1 = DateTime.Today.AddDays(-2);
-        private static readonly DateTime Day2 = DateTime.Today.AddDays(-1);
+        private static readonly DateTime mDay1 = DateTime.Today.AddDays(-2);
+        private static readonly DateTime mDay2 = DateTime.Today.AddDays(-1);
 
         public void Dispose() => Log.LogFolder = mOldLogFolder;
 
@@ -34,7 +36,9 @@ namespace ToolControlGUI.Tests
             File.WriteAllText(path, path);
         }
 
-        /// <summary>Polls until the value is there; the overlay works on background threads.</summary>
+        /// <summary>
+        /// Polls until the value is there; the overlay works on background threads.
+        /// </summary>
         private static T WaitFor<T>(Func<T> get)
         {
             for (int i = 0; i < 200; i++)
@@ -43,7 +47,9 @@ namespace ToolControlGUI.Tests
                 {
                     T value = get();
                     if (!Equals(value, default(T)))
+                    {
                         return value;
+                    }
                 }
                 catch (InvalidOperationException)
                 {
@@ -63,7 +69,9 @@ namespace ToolControlGUI.Tests
             return vm;
         }
 
-        /// <summary>Starts the download and answers the file picker with a zip in the test folder.</summary>
+        /// <summary>
+        /// Starts the download and answers the file picker with a zip in the test folder.
+        /// </summary>
         private static string Start(TestEnvironment env, DiagnosticsOverlayVM vm, string zip = null)
         {
             zip = zip ?? Path.Combine(env.Folder, "out.zip");
@@ -77,7 +85,9 @@ namespace ToolControlGUI.Tests
         private static string[] Entries(string zip)
         {
             using (var archive = ZipFile.OpenRead(zip))
+            {
                 return archive.Entries.Select(e => e.FullName).OrderBy(n => n).ToArray();
+            }
         }
 
         [Theory]
@@ -89,18 +99,18 @@ namespace ToolControlGUI.Tests
             {
                 var vm = NewOverlay(env, employeeId);
                 Assert.Equal(permitted, vm.ShowIncludeServiceLog);
-                foreach (DateTime day in new[] { Day1, Day2 })
+                foreach (DateTime day in new[] { mDay1, mDay2 })
                 {
                     WriteFile(Path.Combine(env.Folder, "Logs", LogName(day)));
                     WriteFile(Path.Combine(env.Folder, "Service", LogName(day)));
                 }
-                vm.StartDate = Day1;
-                vm.EndDate = Day1;
+                vm.StartDate = mDay1;
+                vm.EndDate = mDay1;
 
                 string zip = Start(env, vm);
 
                 WaitFor(() => vm.ShowSuccess);
-                var expected = permitted ? new[] { LogName(Day1), "Service/" + LogName(Day1) } : new[] { LogName(Day1) };
+                var expected = permitted ? new[] { LogName(mDay1), "Service/" + LogName(mDay1) } : new[] { LogName(mDay1) };
                 Assert.Equal(expected, Entries(zip));
                 vm.SuccessOkCommand.Execute(null);
                 WaitFor(() => !env.Info.Overlays.Contains(vm));
@@ -114,13 +124,15 @@ namespace ToolControlGUI.Tests
             {
                 var vm = NewOverlay(env, 2, DeviceLocationId);
                 string device = Path.Combine(env.Folder, Serial);
-                string[] deviceFiles = new[] { "Logs/" + LogName(Day1), "Logs/" + LogName(Day2), "Database/Device.db", "DeviceConfig.log" }
+                string[] deviceFiles = new[] { "Logs/" + LogName(mDay1), "Logs/" + LogName(mDay2), "Database/Device.db", "DeviceConfig.log" }
                     .Concat(Enum.GetNames(typeof(WindowsEventLogTypes)).Select(t => "EventLogs/" + t + ".evtx")).ToArray();
                 foreach (string file in deviceFiles.Append("Data/BdCashStatus.dat"))
+                {
                     WriteFile(Path.Combine(device, file));
+                }
                 vm.IncludeLocalLog = false;
-                vm.StartDate = Day1;
-                vm.EndDate = Day2;
+                vm.StartDate = mDay1;
+                vm.EndDate = mDay2;
 
                 string zip = Start(env, vm);
 
@@ -136,10 +148,10 @@ namespace ToolControlGUI.Tests
             using (var env = new TestEnvironment())
             {
                 var vm = NewOverlay(env, 2, DeviceLocationId);
-                WriteFile(Path.Combine(env.Folder, Serial, "Logs", LogName(Day1)));
+                WriteFile(Path.Combine(env.Folder, Serial, "Logs", LogName(mDay1)));
                 WriteFile(Path.Combine(env.Folder, Serial, "DeviceConfig.log"));
                 vm.IncludeDeviceData = vm.IncludeDeviceWindowsEventLogs = vm.IncludeDeviceDatabase = false;
-                vm.StartDate = vm.EndDate = Day1;
+                vm.StartDate = vm.EndDate = mDay1;
                 Start(env, vm, Path.Combine(env.Folder, "missing", "out.zip"));
                 WaitFor(() => env.Info.Overlays.OfType<MessageOverlayVM>().FirstOrDefault());
 

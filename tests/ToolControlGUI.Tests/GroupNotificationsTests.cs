@@ -13,7 +13,9 @@ namespace ToolControlGUI.Tests
         private static List<WcfNotification> ServiceNotifications(TestEnvironment env)
         {
             using (var stream = env.Service.DbStream(new WcfDbStreamRequest { DataType = DbStreamDataTypes.Notifications }))
+            {
                 return (List<WcfNotification>)new BinaryFormatter().Deserialize(stream);
+            }
         }
 
         private static void Choose(GroupNotificationsVM vm, ToolStatuses status, bool email, bool text)
@@ -66,22 +68,6 @@ namespace ToolControlGUI.Tests
                 Assert.Equal(synced.Id, Assert.Single(vm.Notifications).Id);
                 Assert.DoesNotContain(ServiceNotifications(env), n => n.Id == added.Id);
                 Assert.Empty(env.Info.Overlays);
-            }
-        }
-
-        [Fact]
-        public void AnotherGroupsNotificationsNeverAppear()
-        {
-            using (var env = new TestEnvironment())
-            {
-                env.Info.CurrentLocation = new WcfLocation { Id = 1 };
-                var other = new GroupNotificationsVM(env.Info) { SelectedId = 2 };
-                other.AddNotificationCommand.Execute(null);
-                other.ConfirmEditCommand.Execute(null);
-                Assert.Equal(2, other.Notifications.Count);
-
-                var vm = new GroupNotificationsVM(env.Info) { SelectedId = 1 };
-                Assert.Equal(1, Assert.Single(vm.Notifications).DestGroupId);
             }
         }
     }

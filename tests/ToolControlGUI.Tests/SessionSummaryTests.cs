@@ -29,12 +29,14 @@ namespace ToolControlGUI.Tests
         public SessionSummaryTests()
         {
             using (var env = new TestEnvironment())
-            using (var connection = DalFactory.GetDbConnection(env.Db))
             {
-                connection.Open();
-                mCache = new ToolDisplayCache(connection, null);
-                var getter = new ToolDisplayGetter(connection, mCache, null);
-                mTools = new[] { 1, 2, 3 }.Select(getter.GetByPrimaryKey).ToList();
+                using (var connection = DalFactory.GetDbConnection(env.Db))
+                {
+                    connection.Open();
+                    mCache = new ToolDisplayCache(connection, null);
+                    var getter = new ToolDisplayGetter(connection, mCache, null);
+                    mTools = new[] { 1, 2, 3 }.Select(getter.GetByPrimaryKey).ToList();
+                }
             }
         }
 
@@ -52,7 +54,9 @@ namespace ToolControlGUI.Tests
         {
             var dropOff = new DropOffToolDisplay(mCache, tool.ToolInfo, tool.MasterTool, new List<WcfIssuedTool>(), new List<WcfToolStatus>(), false);
             foreach (var status in dropOff.ToolStatusesCollection.Take(changedStatuses))
+            {
                 status.IsActive = true;
+            }
             return dropOff;
         }
 
@@ -162,7 +166,9 @@ namespace ToolControlGUI.Tests
             Assert.Single(mInfo.Overlays);
             var watch = Stopwatch.StartNew();
             while (mInfo.Overlays.Count > 0 && watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
                 Thread.Sleep(50);
+            }
             Assert.Empty(mInfo.Overlays);
             Assert.Equal(OverlayFinishTypes.Timeout, vm.FinishType);
         }

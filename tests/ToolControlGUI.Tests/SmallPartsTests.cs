@@ -15,7 +15,9 @@ using Xunit;
 
 namespace ToolControlGUI.Tests
 {
-    /// <summary>The custom-state monitor writes Log.LogFolder, which other tests of the log share.</summary>
+    /// <summary>
+    /// The custom-state monitor writes Log.LogFolder, which other tests of the log share.
+    /// </summary>
     [Collection("Log.LogFolder")]
     public class SmallPartsTests
     {

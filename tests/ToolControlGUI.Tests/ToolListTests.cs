@@ -25,7 +25,9 @@ namespace ToolControlGUI.Tests
             public void RemoveFilter(FilterKeys key) => Filters.Remove(key);
         }
 
-        /// <summary>Tool 2 moves under device location 2 while staying at location 1; tool 1 gets the needs-verification status.</summary>
+        /// <summary>
+        /// Tool 2 moves under device location 2 while staying at location 1; tool 1 gets the needs-verification status.
+        /// </summary>
         private static List<ToolDisplay> LocationToolsAfterChanges(TestEnvironment env)
         {
             env.Service.ToolInstanceChangeMasterToolUpdate(2, 2, 2);

@@ -2,7 +2,9 @@ using System;
 
 namespace ToolControlDatabase.DisplayClasses
 {
-    /// <summary>An entry of the service's event log, as streamed by the service.</summary>
+    /// <summary>
+    /// An entry of the service's event log, as streamed by the service.
+    /// </summary>
     [Serializable]
     public class EventDisplay
     {

@@ -1,6 +1,8 @@
 namespace ToolControlDatabase.DisplayClasses
 {
-    /// <summary>An item shown as a tool in a device session.</summary>
+    /// <summary>
+    /// An item shown as a tool in a device session.
+    /// </summary>
     public interface IToolDisplay
     {
         bool IsPersonalTool { get; }

@@ -39,26 +39,34 @@ namespace ToolControlDatabase.DisplayClasses
 
         public WcfMasterTool MasterTool { get; }
 
-        /// <summary>Tools of the database are never personal tools.</summary>
+        /// <summary>
+        /// Tools of the database are never personal tools.
+        /// </summary>
         public bool IsPersonalTool => false;
 
         public bool IsIssuedReturnable => IsIssued && MasterTool.IssueBehavior.IsDurable();
 
         public bool IsIssuedNonReturnable => IsIssued && !MasterTool.IssueBehavior.IsDurable();
 
-        /// <summary>Managed by a device but kept outside it.</summary>
+        /// <summary>
+        /// Managed by a device but kept outside it.
+        /// </summary>
         public bool IsManagedOutOfBox => ToolInfo.DeviceLocationID != null && ToolInfo.DeviceLocationID != ToolInfo.LocationId;
 
         public string PrimaryGridData => mCache.Format(mCache.PrimaryStringFormat, this) ?? MasterTool.PartNumber;
 
-        /// <summary>Null unless the tool was read with detailed information.</summary>
+        /// <summary>
+        /// Null unless the tool was read with detailed information.
+        /// </summary>
         public string DetailsString => mShowDetailedInformation ? mCache.Format(mCache.DetailsStringFormat, this) : null;
 
         public string ToolDescriptionString => $"{MasterTool.Description} {ToolInfo.SerialNumber}".Trim();
 
         public bool IsChanged => JsonSerializer.Serialize(ToolInfo) != mToolInfoAsRead || ToolStatusesCollection.Any(s => s.IsChanged);
 
-        /// <summary>The edits as an update for the service: a copy of the tool record and the changed statuses.</summary>
+        /// <summary>
+        /// The edits as an update for the service: a copy of the tool record and the changed statuses.
+        /// </summary>
         public WcfToolUpdate WcfUpdate(DateTime updateTime, WcfEmployee employee)
         {
             return new WcfToolUpdate
@@ -68,7 +76,9 @@ namespace ToolControlDatabase.DisplayClasses
             };
         }
 
-        /// <summary>Tells bindings that everything about the tool may have changed.</summary>
+        /// <summary>
+        /// Tells bindings that everything about the tool may have changed.
+        /// </summary>
         public void ExecuteChangedCallbacks()
         {
             OnPropertyChanged(string.Empty);

@@ -38,14 +38,18 @@ namespace ToolControlDatabase.DisplayClasses
         public string PrimaryStringFormat { get; }
         public string DetailsStringFormat { get; }
 
-        /// <summary>Header of the primary column; null when there is no primary format.</summary>
+        /// <summary>
+        /// Header of the primary column; null when there is no primary format.
+        /// </summary>
         public Func<string> PrimaryHeaderGetter { get; }
 
         public List<WcfStatusType> StatusTypes { get; }
 
         public List<WcfUserDefinedField> UserDefinedFields { get; }
 
-        /// <summary>The tool's values in the format; null when the format is empty.</summary>
+        /// <summary>
+        /// The tool's values in the format; null when the format is empty.
+        /// </summary>
         public string Format(string format, ToolDisplay tool)
         {
             if (string.IsNullOrEmpty(format))

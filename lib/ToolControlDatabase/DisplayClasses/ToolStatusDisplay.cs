@@ -3,7 +3,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlDatabase.DisplayClasses
 {
-    /// <summary>One status type as it stands for a tool; IsActive is what the user edits.</summary>
+    /// <summary>
+    /// One status type as it stands for a tool; IsActive is what the user edits.
+    /// </summary>
     public class ToolStatusDisplay : NotifyPropertyChangedBase
     {
         private readonly WcfToolStatus mStatus;
@@ -34,7 +36,9 @@ namespace ToolControlDatabase.DisplayClasses
 
         public bool IsChanged => mIsActive != mStatus.IsActive;
 
-        /// <summary>The status record with the edited IsActive.</summary>
+        /// <summary>
+        /// The status record with the edited IsActive.
+        /// </summary>
         public WcfToolStatus ToWcf() => new WcfToolStatus { Id = mStatus.Id, ToolId = mStatus.ToolId, StatusTypeId = mStatus.StatusTypeId, IsActive = mIsActive };
     }
 }

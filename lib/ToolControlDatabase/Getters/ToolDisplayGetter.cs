@@ -8,7 +8,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlDatabase.Getters
 {
-    /// <summary>Reads tools with their master tool, issued records, statuses and user-defined values.</summary>
+    /// <summary>
+    /// Reads tools with their master tool, issued records, statuses and user-defined values.
+    /// </summary>
     public class ToolDisplayGetter
     {
         private readonly DbConnection mConnection;
@@ -25,7 +27,9 @@ namespace ToolControlDatabase.Getters
             mCache = toolDisplayCache;
         }
 
-        /// <summary>The tool with detailed information, or null.</summary>
+        /// <summary>
+        /// The tool with detailed information, or null.
+        /// </summary>
         public ToolDisplay GetByPrimaryKey(int id)
         {
             return Select("Id = $p0", true, id).FirstOrDefault();
@@ -36,7 +40,9 @@ namespace ToolControlDatabase.Getters
             return Select("LocationId = $p0", showDetailedInformation, locationId);
         }
 
-        /// <summary>The tool if it is at the location, else null.</summary>
+        /// <summary>
+        /// The tool if it is at the location, else null.
+        /// </summary>
         public ToolDisplay GetByToolIdAndLocationId(int toolLocationId, int locationId, bool showDetailedInformation)
         {
             return Select("Id = $p0 AND LocationId = $p1", showDetailedInformation, toolLocationId, locationId).FirstOrDefault();

@@ -5,7 +5,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlDatabase.Update
 {
-    /// <summary>Writes location templates, and generic templates into their own table.</summary>
+    /// <summary>
+    /// Writes location templates, and generic templates into their own table.
+    /// </summary>
     public class LocationTemplateDb : TableUpdater<WcfTemplate>, IDbUpdaterBulk<WcfTemplate_Generic>
     {
         public LocationTemplateDb(DbConnection connection, bool useService) : base(connection, "LocationTemplates") { }

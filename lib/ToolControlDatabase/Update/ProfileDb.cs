@@ -24,7 +24,9 @@ namespace ToolControlDatabase.Update
                 + " WHERE e.FirstId = $p0 AND g.LocationId = $p1)",
                 employeeId, locationId);
             foreach (var permission in profiles.Where(p => p.GrantedPermissions != null).SelectMany(p => p.GrantedPermissions))
+            {
                 result[(int)permission] = true;
+            }
             return result;
         }
     }

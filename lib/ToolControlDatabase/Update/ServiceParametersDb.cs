@@ -7,7 +7,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlDatabase.Update
 {
-    /// <summary>The one row of service parameters (Id 1).</summary>
+    /// <summary>
+    /// The one row of service parameters (Id 1).
+    /// </summary>
     public class ServiceParametersDb
     {
         private readonly DbConnection mConnection;
@@ -17,7 +19,9 @@ namespace ToolControlDatabase.Update
             mConnection = connection;
         }
 
-        /// <summary>Makes sure the parameters row exists.</summary>
+        /// <summary>
+        /// Makes sure the parameters row exists.
+        /// </summary>
         public void ValidateServiceParameters()
         {
             using (var command = mConnection.CreateCommand())

@@ -34,8 +34,12 @@ namespace ToolControlDatabase.Update
                 command.CommandText = "SELECT name FROM pragma_table_info($table)";
                 AddParameter(command, "$table", mTable);
                 using (var reader = command.ExecuteReader())
+                {
                     while (reader.Read())
+                    {
                         columns.Add(reader.GetString(0));
+                    }
+                }
             }
 
             foreach (var item in items)
@@ -46,13 +50,17 @@ namespace ToolControlDatabase.Update
                     command.CommandText = $"INSERT OR REPLACE INTO {mTable} ({string.Join(", ", values.Select(v => "\"" + v.Key.Replace("\"", "\"\"") + "\""))}) "
                         + $"VALUES ({string.Join(", ", values.Select((v, i) => "$p" + i))})";
                     for (int i = 0; i < values.Count; i++)
+                    {
                         AddParameter(command, "$p" + i, ToDbValue(values[i].Value));
+                    }
                     command.ExecuteNonQuery();
                 }
             }
         }
 
-        /// <summary>Column name and value of each property of the item.</summary>
+        /// <summary>
+        /// Column name and value of each property of the item.
+        /// </summary>
         protected virtual IEnumerable<KeyValuePair<string, object>> ColumnValues(T item)
         {
             return typeof(T).GetProperties().Select(p => new KeyValuePair<string, object>(p.Name, p.GetValue(item)));
@@ -69,9 +77,13 @@ namespace ToolControlDatabase.Update
         private static object ToDbValue(object value)
         {
             if (value is Enum)
+            {
                 return Convert.ToInt64(value);
+            }
             if (value is Array array)
+            {
                 return string.Join(",", array.Cast<object>().Select(Convert.ToInt64));
+            }
             return value;
         }
     }

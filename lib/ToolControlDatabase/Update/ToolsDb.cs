@@ -5,7 +5,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlDatabase.Update
 {
-    /// <summary>Writes tools, each user-defined value into its field's column.</summary>
+    /// <summary>
+    /// Writes tools, each user-defined value into its field's column.
+    /// </summary>
     public class ToolsDb : TableUpdater<WcfTool>
     {
         public ToolsDb(DbConnection connection, bool useService) : base(connection, "Tools") { }
@@ -14,7 +16,9 @@ namespace ToolControlDatabase.Update
         {
             var values = base.ColumnValues(item);
             if (item.UserDefinedValues == null)
+            {
                 return values;
+            }
             return values.Concat(item.UserDefinedValues.Select(v => new KeyValuePair<string, object>(v.Key, v.Value)));
         }
     }

@@ -5,7 +5,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlDatabase.UserDefinedFields
 {
-    /// <summary>The user-defined fields of the local database, read once and kept until refreshed.</summary>
+    /// <summary>
+    /// The user-defined fields of the local database, read once and kept until refreshed.
+    /// </summary>
     public class UserDefinedFieldCache
     {
         private List<WcfUserDefinedField> mFields;
@@ -18,7 +20,9 @@ namespace ToolControlDatabase.UserDefinedFields
         public List<WcfUserDefinedField> GetAllUserDefinedFields(DbConnection connection)
         {
             if (mFields == null)
+            {
                 RefreshCache(connection);
+            }
             return new List<WcfUserDefinedField>(mFields);
         }
     }

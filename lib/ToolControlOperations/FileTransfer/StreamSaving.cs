@@ -4,10 +4,14 @@ using System.IO.Compression;
 
 namespace ToolControlOperations.FileTransfer
 {
-    /// <summary>Adds files and streams to a zip file, which is made when missing; the given streams are disposed.</summary>
+    /// <summary>
+    /// Adds files and streams to a zip file, which is made when missing; the given streams are disposed.
+    /// </summary>
     public static class StreamSaving
     {
-        /// <summary>Adds each file under its file name.</summary>
+        /// <summary>
+        /// Adds each file under its file name.
+        /// </summary>
         public static void AddFilesToZipFile(string zipFilePath, IEnumerable<string> filePaths)
         {
             using (ZipArchive zip = ZipFile.Open(zipFilePath, ZipArchiveMode.Update))
@@ -23,29 +27,37 @@ namespace ToolControlOperations.FileTransfer
             }
         }
 
-        /// <summary>Copies every entry of the zip in the stream.</summary>
+        /// <summary>
+        /// Copies every entry of the zip in the stream.
+        /// </summary>
         public static void AddZippedStreamToZipFile(string zipFilePath, Stream zippedStream)
         {
             using (ZipArchive source = new ZipArchive(zippedStream, ZipArchiveMode.Read))
-            using (ZipArchive zip = ZipFile.Open(zipFilePath, ZipArchiveMode.Update))
             {
-                foreach (ZipArchiveEntry entry in source.Entries)
+                using (ZipArchive zip = ZipFile.Open(zipFilePath, ZipArchiveMode.Update))
                 {
-                    using (Stream entryStream = entry.Open())
+                    foreach (ZipArchiveEntry entry in source.Entries)
                     {
-                        AddEntry(zip, entry.FullName, entryStream);
+                        using (Stream entryStream = entry.Open())
+                        {
+                            AddEntry(zip, entry.FullName, entryStream);
+                        }
                     }
                 }
             }
         }
 
-        /// <summary>Adds the stream's content as the entry at entryPath.</summary>
+        /// <summary>
+        /// Adds the stream's content as the entry at entryPath.
+        /// </summary>
         public static void AddRawStreamToZipFile(string zipFilePath, string entryPath, Stream rawStream)
         {
             using (rawStream)
-            using (ZipArchive zip = ZipFile.Open(zipFilePath, ZipArchiveMode.Update))
             {
-                AddEntry(zip, entryPath.Replace('\\', '/'), rawStream);
+                using (ZipArchive zip = ZipFile.Open(zipFilePath, ZipArchiveMode.Update))
+                {
+                    AddEntry(zip, entryPath.Replace('\\', '/'), rawStream);
+                }
             }
         }
 

@@ -2,7 +2,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.DisplayClasses
 {
-    /// <summary>A name with an id, shown as a screen object.</summary>
+    /// <summary>
+    /// A name with an id, shown as a screen object.
+    /// </summary>
     public class NameId : IScreenObject, I_IdObject
     {
         public NameId(int id, string name)

@@ -1,6 +1,8 @@
 namespace ToolControlSystem.Enums
 {
-    /// <summary>Permission indexes into an employee's combined permission array.</summary>
+    /// <summary>
+    /// Permission indexes into an employee's combined permission array.
+    /// </summary>
     public enum Permissions
     {
         DiagnosticsServiceLogs = 514

@@ -1,6 +1,8 @@
 namespace ToolControlSystem.Interfaces
 {
-    /// <summary>An object that describes itself for the log.</summary>
+    /// <summary>
+    /// An object that describes itself for the log.
+    /// </summary>
     public interface ILoggable
     {
         string LogInfo();

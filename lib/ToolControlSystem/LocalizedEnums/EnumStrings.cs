@@ -1,6 +1,8 @@
 namespace ToolControlSystem.LocalizedEnums
 {
-    /// <summary>Display text of enum values (English).</summary>
+    /// <summary>
+    /// Display text of enum values (English).
+    /// </summary>
     public static class EnumStrings
     {
         public static readonly string HotLinkTargetTypes_EmployeesTab = "Employees";

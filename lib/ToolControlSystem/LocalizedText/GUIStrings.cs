@@ -1,6 +1,8 @@
 namespace ToolControlSystem.LocalizedText
 {
-    /// <summary>Text shown in the GUI (English).</summary>
+    /// <summary>
+    /// Text shown in the GUI (English).
+    /// </summary>
     public static class GUIStrings
     {
         public static readonly string Adding = "Adding";

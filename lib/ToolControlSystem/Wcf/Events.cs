@@ -4,15 +4,21 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>Ids of tools the service changed.</summary>
+    /// <summary>
+    /// Ids of tools the service changed.
+    /// </summary>
     public class ToolUpdateEvent : CompositePresentationEvent<List<int>> { }
 
-    /// <summary>Ids of master tools the service changed.</summary>
+    /// <summary>
+    /// Ids of master tools the service changed.
+    /// </summary>
     public class MasterToolUpdateEvent : CompositePresentationEvent<List<int>> { }
 
     public class CultureChangedEvent : CompositePresentationEvent<Languages> { }
 
-    /// <summary>Id of the status type the service changed.</summary>
+    /// <summary>
+    /// Id of the status type the service changed.
+    /// </summary>
     public class StatusTypeUpdateEvent : CompositePresentationEvent<int> { }
 
     public class ServiceParametersUpdateEvent : CompositePresentationEvent<WcfServiceParameters> { }

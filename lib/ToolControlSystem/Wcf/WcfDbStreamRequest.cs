@@ -3,7 +3,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>Asks the service to stream the records of one data type, or the one record DataKey names.</summary>
+    /// <summary>
+    /// Asks the service to stream the records of one data type, or the one record DataKey names.
+    /// </summary>
     [Serializable]
     public class WcfDbStreamRequest
     {

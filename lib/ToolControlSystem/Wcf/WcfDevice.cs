@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A device and the inventory location it serves.</summary>
+    /// <summary>
+    /// A device and the inventory location it serves.
+    /// </summary>
     [Serializable]
     public class WcfDevice : ILoggable
     {

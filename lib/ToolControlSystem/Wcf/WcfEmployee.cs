@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>An employee; the password fields are the service's (salted hash of the client-side hash).</summary>
+    /// <summary>
+    /// An employee; the password fields are the service's (salted hash of the client-side hash).
+    /// </summary>
     [Serializable]
     public class WcfEmployee : ILoggable
     {

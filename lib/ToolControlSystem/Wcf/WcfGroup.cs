@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>An employee group.</summary>
+    /// <summary>
+    /// An employee group.
+    /// </summary>
     [Serializable]
     public class WcfGroup : ILoggable
     {

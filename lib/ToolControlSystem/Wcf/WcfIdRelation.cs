@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A relation between two records, in the order the relation names them (EmployeesGroups: employee, group).</summary>
+    /// <summary>
+    /// A relation between two records, in the order the relation names them (EmployeesGroups: employee, group).
+    /// </summary>
     [Serializable]
     public class WcfIdRelation : ILoggable
     {

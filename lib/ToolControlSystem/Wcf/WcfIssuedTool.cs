@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A quantity of a tool issued to an employee.</summary>
+    /// <summary>
+    /// A quantity of a tool issued to an employee.
+    /// </summary>
     [Serializable]
     public class WcfIssuedTool : ILoggable
     {

@@ -4,7 +4,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A location (site, device, container...).</summary>
+    /// <summary>
+    /// A location (site, device, container...).
+    /// </summary>
     [Serializable]
     public class WcfLocation : ILoggable
     {

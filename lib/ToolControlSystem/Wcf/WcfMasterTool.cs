@@ -4,7 +4,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A master tool (part number) that tool instances belong to.</summary>
+    /// <summary>
+    /// A master tool (part number) that tool instances belong to.
+    /// </summary>
     [Serializable]
     public class WcfMasterTool : ILoggable
     {

@@ -4,7 +4,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A notification subscription of an employee or group for tool events at a location.</summary>
+    /// <summary>
+    /// A notification subscription of an employee or group for tool events at a location.
+    /// </summary>
     [Serializable]
     public class WcfNotification : ILoggable
     {

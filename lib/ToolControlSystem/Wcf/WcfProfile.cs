@@ -4,7 +4,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A permission profile.</summary>
+    /// <summary>
+    /// A permission profile.
+    /// </summary>
     [Serializable]
     public class WcfProfile : ILoggable
     {

@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>Gives an employee or group (OwnerId) a profile at a location.</summary>
+    /// <summary>
+    /// Gives an employee or group (OwnerId) a profile at a location.
+    /// </summary>
     [Serializable]
     public class WcfProfileToLocation : ILoggable
     {

@@ -3,7 +3,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>The service's system-wide parameters.</summary>
+    /// <summary>
+    /// The service's system-wide parameters.
+    /// </summary>
     [Serializable]
     public class WcfServiceParameters
     {

@@ -4,7 +4,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A tool instance; UserDefinedValues maps a user-defined field's column name to its value.</summary>
+    /// <summary>
+    /// A tool instance; UserDefinedValues maps a user-defined field's column name to its value.
+    /// </summary>
     [Serializable]
     public class WcfTool : ILoggable
     {

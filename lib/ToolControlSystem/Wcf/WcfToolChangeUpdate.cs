@@ -4,7 +4,9 @@ using ToolControlSystem.Enums;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>What a device session changed on one tool: its issue/return line and its status and maintenance entries.</summary>
+    /// <summary>
+    /// What a device session changed on one tool: its issue/return line and its status and maintenance entries.
+    /// </summary>
     [Serializable]
     public class WcfToolChangeUpdate
     {
@@ -13,7 +15,9 @@ namespace ToolControlSystem.Wcf
         public List<WcfToolMaintenance> ToolMaintenanceChanges { get; set; } = new List<WcfToolMaintenance>();
     }
 
-    /// <summary>Quantities of one tool issued and returned in a session.</summary>
+    /// <summary>
+    /// Quantities of one tool issued and returned in a session.
+    /// </summary>
     [Serializable]
     public class WcfIssuedToolChange
     {
@@ -22,7 +26,9 @@ namespace ToolControlSystem.Wcf
         public int QuantityToReturn { get; set; }
     }
 
-    /// <summary>The tool an issue/return line is for.</summary>
+    /// <summary>
+    /// The tool an issue/return line is for.
+    /// </summary>
     [Serializable]
     public class WcfChangedTool
     {

@@ -2,7 +2,9 @@ using System;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A tool with its master tool, as the service streams it.</summary>
+    /// <summary>
+    /// A tool with its master tool, as the service streams it.
+    /// </summary>
     [Serializable]
     public class WcfToolDisplay
     {

@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A status of a tool.</summary>
+    /// <summary>
+    /// A status of a tool.
+    /// </summary>
     [Serializable]
     public class WcfToolStatus : ILoggable
     {

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>An edit of one tool sent to the service: the tool record as edited and its changed statuses (Id 0 = new).</summary>
+    /// <summary>
+    /// An edit of one tool sent to the service: the tool record as edited and its changed statuses (Id 0 = new).
+    /// </summary>
     [Serializable]
     public class WcfToolUpdate
     {

@@ -4,7 +4,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlSystem.Wcf
 {
-    /// <summary>A user-defined field of tools; its values live in the tools table column ColumnName.</summary>
+    /// <summary>
+    /// A user-defined field of tools; its values live in the tools table column ColumnName.
+    /// </summary>
     [Serializable]
     public class WcfUserDefinedField : ILoggable
     {
@@ -13,7 +15,9 @@ namespace ToolControlSystem.Wcf
 
         public string LogInfo() => $"WcfUserDefinedField Id={Id} ColumnName={ColumnName}";
 
-        /// <summary>Adds this field's column to the Tools table unless it is there already.</summary>
+        /// <summary>
+        /// Adds this field's column to the Tools table unless it is there already.
+        /// </summary>
         public void AddColumn(DbConnection connection)
         {
             using (var command = connection.CreateCommand())
@@ -24,7 +28,9 @@ namespace ToolControlSystem.Wcf
                 parameter.Value = ColumnName;
                 command.Parameters.Add(parameter);
                 if (Convert.ToInt64(command.ExecuteScalar()) > 0)
+                {
                     return;
+                }
                 command.Parameters.Clear();
                 command.CommandText = $"ALTER TABLE Tools ADD COLUMN \"{ColumnName.Replace("\"", "\"\"")}\" TEXT";
                 command.ExecuteNonQuery();

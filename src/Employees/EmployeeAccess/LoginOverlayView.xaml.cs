@@ -11,7 +11,9 @@ namespace ToolControlGUI.Employees.EmployeeAccess
             InitializeComponent();
         }
 
-        /// <summary>The view model reads the boxes in this order: password, new password, confirmation.</summary>
+        /// <summary>
+        /// The view model reads the boxes in this order: password, new password, confirmation.
+        /// </summary>
         private void LogIn_Click(object sender, RoutedEventArgs e)
         {
             (DataContext as LoginOverlayVM)?.LogInExecute(new List<PasswordBox> { Password, NewPassword, ConfirmPassword });

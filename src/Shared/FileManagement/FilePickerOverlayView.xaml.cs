@@ -12,7 +12,9 @@ namespace ToolControlGUI.Shared.FileManagement
             InitializeComponent();
         }
 
-        /// <summary>Lets the user pick the path in the system's file dialog, starting from the typed one.</summary>
+        /// <summary>
+        /// Lets the user pick the path in the system's file dialog, starting from the typed one.
+        /// </summary>
         private void Browse_Click(object sender, RoutedEventArgs e)
         {
             FilePickerOverlayVM vm = DataContext as FilePickerOverlayVM;

@@ -16,7 +16,9 @@ namespace ToolControlGUI.Shared.FileManagement
             this.mDeviceLocationId = deviceLocationId;
         }
 
-        /// <summary>The accepted request, carrying the device's serial number; null before Execute.</summary>
+        /// <summary>
+        /// The accepted request, carrying the device's serial number; null before Execute.
+        /// </summary>
         public WcfFileTransferRequest Update { get; private set; }
 
         public void Execute(IDisplayManagerInfo info)

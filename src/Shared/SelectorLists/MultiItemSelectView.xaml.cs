@@ -3,7 +3,9 @@ using System.Windows.Controls;
 
 namespace ToolControlGUI.Shared.SelectorLists
 {
-    /// <summary>Paged grid of NumRows x NumCols selectable items.</summary>
+    /// <summary>
+    /// Paged grid of NumRows x NumCols selectable items.
+    /// </summary>
     public partial class MultiItemSelectView : UserControl
     {
         public static readonly DependencyProperty PageOffsetProperty =
@@ -25,7 +27,9 @@ namespace ToolControlGUI.Shared.SelectorLists
             };
         }
 
-        /// <summary>Index of the first item shown (page number times page size).</summary>
+        /// <summary>
+        /// Index of the first item shown (page number times page size).
+        /// </summary>
         public int PageOffset
         {
             get => (int)GetValue(PageOffsetProperty);

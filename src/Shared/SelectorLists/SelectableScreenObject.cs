@@ -3,7 +3,9 @@ using ToolControlSystem.Interfaces;
 
 namespace ToolControlGUI.Shared.SelectorLists
 {
-    /// <summary>Wraps a screen object with a selection flag for the multi-item picker.</summary>
+    /// <summary>
+    /// Wraps a screen object with a selection flag for the multi-item picker.
+    /// </summary>
     public class SelectableScreenObject : NotifyPropertyChangedBase
     {
         private bool mIsSelected;

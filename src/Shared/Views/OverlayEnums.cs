@@ -5,7 +5,9 @@ namespace ToolControlGUI.Shared.Views
         None
     }
 
-    /// <summary>How a standard device overlay was closed.</summary>
+    /// <summary>
+    /// How a standard device overlay was closed.
+    /// </summary>
     public enum OverlayFinishTypes
     {
         None,

@@ -57,7 +57,9 @@ namespace ToolControlGUI.Subscriptions.Notifications
         protected abstract List<WcfNotificationUpdate> GetNotificationUpdates(NotificationsDb notificationsDb);
         protected abstract void AddNotificationCommandExecute();
 
-        /// <summary>Id of the group or employee whose notifications are listed; setting it reads the list.</summary>
+        /// <summary>
+        /// Id of the group or employee whose notifications are listed; setting it reads the list.
+        /// </summary>
         public int SelectedId
         {
             get { return mSelectedId; }
@@ -70,9 +72,13 @@ namespace ToolControlGUI.Subscriptions.Notifications
 
         public List<WcfNotificationUpdate> Notifications { get; private set; } = new List<WcfNotificationUpdate>();
         public WcfNotificationUpdate SelectedNotification { get; set; }
-        /// <summary>The notification being added or edited; null while none is.</summary>
+        /// <summary>
+        /// The notification being added or edited; null while none is.
+        /// </summary>
         public WcfNotificationUpdate EditedNotification { get; private set; }
-        /// <summary>One row per tool status of the edited notification: does it send an e-mail, a text.</summary>
+        /// <summary>
+        /// One row per tool status of the edited notification: does it send an e-mail, a text.
+        /// </summary>
         public List<EventChoice> EventChoices { get; private set; }
 
         public ICommand AddNotificationCommand { get; }
@@ -82,7 +88,9 @@ namespace ToolControlGUI.Subscriptions.Notifications
         public ICommand DeleteNotificationCommand { get; }
         public ICommand CloseCommand { get; }
 
-        /// <summary>Opens the new notification for choosing its events; it is sent on confirm.</summary>
+        /// <summary>
+        /// Opens the new notification for choosing its events; it is sent on confirm.
+        /// </summary>
         protected void ContinueAddNotification(WcfNotificationUpdate update)
         {
             EditNotification(update);
@@ -122,7 +130,9 @@ namespace ToolControlGUI.Subscriptions.Notifications
             OnPropertyChanged(string.Empty);
         }
 
-        /// <summary>Whether one tool status sends an e-mail and a text.</summary>
+        /// <summary>
+        /// Whether one tool status sends an e-mail and a text.
+        /// </summary>
         public class EventChoice
         {
             public EventChoice(ToolStatuses status, bool email, bool text)

@@ -41,7 +41,9 @@ namespace ToolControlGUI.Tools.Filters
             }
         }
 
-        /// <summary>True when the item is to be shown.</summary>
+        /// <summary>
+        /// True when the item is to be shown.
+        /// </summary>
         protected abstract bool Filter(object item);
     }
 }

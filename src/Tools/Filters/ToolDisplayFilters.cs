@@ -5,7 +5,9 @@ using ToolControlSystem.LocalizedText;
 
 namespace ToolControlGUI.Tools.Filters
 {
-    /// <summary>Tools with an active alert status.</summary>
+    /// <summary>
+    /// Tools with an active alert status.
+    /// </summary>
     public class ToolDisplayAlertsFilter : AbstractFilterCandidate
     {
         public ToolDisplayAlertsFilter(IFilterManager filterManager, IDisplayManagerInfo info, bool isActive)
@@ -17,7 +19,9 @@ namespace ToolControlGUI.Tools.Filters
         protected override bool Filter(object item) => ((ToolDisplay)item).IsStatusAlerted;
     }
 
-    /// <summary>Issued tools.</summary>
+    /// <summary>
+    /// Issued tools.
+    /// </summary>
     public class ToolDisplayIssuedFilter : AbstractFilterCandidate
     {
         public ToolDisplayIssuedFilter(IFilterManager filterManager, IDisplayManagerInfo info, bool isActive)
@@ -29,7 +33,9 @@ namespace ToolControlGUI.Tools.Filters
         protected override bool Filter(object item) => ((ToolDisplay)item).IsIssued;
     }
 
-    /// <summary>Tools issued to one employee; active from the start when an employee is given.</summary>
+    /// <summary>
+    /// Tools issued to one employee; active from the start when an employee is given.
+    /// </summary>
     public class ToolDisplayIssuedEmployeeFilter : AbstractFilterCandidate
     {
         private readonly int? mEmployeeId;
@@ -41,11 +47,15 @@ namespace ToolControlGUI.Tools.Filters
             IsActive = employeeId != null;
         }
 
-        /// <summary>Without an employee, no tool passes.</summary>
+        /// <summary>
+        /// Without an employee, no tool passes.
+        /// </summary>
         protected override bool Filter(object item) => mEmployeeId != null && ((ToolDisplay)item).IsIssuedForEmployee(mEmployeeId.Value);
     }
 
-    /// <summary>Tools managed by a device but kept outside it.</summary>
+    /// <summary>
+    /// Tools managed by a device but kept outside it.
+    /// </summary>
     public class ToolDisplayManagedOutOfBoxFilter : AbstractFilterCandidate
     {
         public ToolDisplayManagedOutOfBoxFilter(IFilterManager filterManager, IDisplayManagerInfo info, bool isActive)

@@ -4,7 +4,9 @@ using ToolControlSystem.Wcf;
 
 namespace ToolControlGUI.Tools.InProcess
 {
-    /// <summary>A tool of the database dropped off or delivered in a device session; status edits show as changes.</summary>
+    /// <summary>
+    /// A tool of the database dropped off or delivered in a device session; status edits show as changes.
+    /// </summary>
     public class DropOffToolDisplay : ToolDisplay, IDropOffToolDisplay
     {
         public DropOffToolDisplay(ToolDisplayCache cache, WcfTool toolInfo, WcfMasterTool masterTool, List<WcfIssuedTool> issuedTools,

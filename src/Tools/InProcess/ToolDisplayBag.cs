@@ -3,7 +3,9 @@ using ToolControlDatabase.DisplayClasses;
 
 namespace ToolControlGUI.Tools.InProcess
 {
-    /// <summary>A tracking bag and the tools in it.</summary>
+    /// <summary>
+    /// A tracking bag and the tools in it.
+    /// </summary>
     public class ToolDisplayBag
     {
         public List<IToolDisplay> Tools { get; } = new List<IToolDisplay>();
