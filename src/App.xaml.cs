@@ -47,8 +47,9 @@ namespace ToolControlGUI
             BaseThreadHelper.SetUIContext(SynchronizationContext.Current);
 
             // The local database holds the service's records: each start fills it anew through the sync.
-            File.Delete(PathSetting("Database"));
-            var db = new DbConnectionStringBuilder { ["Data Source"] = PathSetting("Database") };
+            string database = PathSetting("Database");
+            File.Delete(database);
+            var db = new DbConnectionStringBuilder { ["Data Source"] = database };
             DalFactory.CreateSchema(db);
             var events = new EventAggregator();
             var service = new ServiceStandIn(PathSetting("ServiceData"), db, events, PathSetting("FilesFolder"));

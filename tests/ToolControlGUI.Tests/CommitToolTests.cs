@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using System.Threading;
 using ToolControlDatabase;
 using ToolControlDatabase.Getters;
 using ToolControlGUI.AdminClient;
@@ -27,19 +26,6 @@ namespace ToolControlGUI.Tests
             return overlay;
         }
 
-        /// <summary>
-        /// Update events are handled on the thread pool.
-        /// </summary>
-        private static void WaitFor(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(10);
-            while (!condition() && DateTime.UtcNow < deadline)
-            {
-                Thread.Sleep(20);
-            }
-            Assert.True(condition());
-        }
-
         [Fact]
         public void SaveGoesThroughTheServiceAndReloadsWithoutWarning()
         {
@@ -52,7 +38,7 @@ namespace ToolControlGUI.Tests
 
                 overlay.SaveChangesCommand.Execute(null);
 
-                WaitFor(() => overlay.ToolChangeVM.SelectedToolDisplay != tool && overlay.ToolChangeVM.SelectedToolDisplay != null);
+                TestEnvironment.WaitFor(() => overlay.ToolChangeVM.SelectedToolDisplay != tool && overlay.ToolChangeVM.SelectedToolDisplay != null);
                 Assert.Equal("TW-0001-B", overlay.ToolChangeVM.SelectedToolDisplay.ToolInfo.SerialNumber);
                 Assert.Equal("A3", overlay.ToolChangeVM.SelectedToolDisplay.ToolInfo.UserDefinedValues["UserDefined01"]);
                 Assert.False(overlay.IsChanged);
@@ -91,7 +77,7 @@ namespace ToolControlGUI.Tests
                     env.Service.ToolUpdate(other.WcfUpdate(DateTime.UtcNow, new WcfEmployee { Id = 2 }));
                 }
 
-                WaitFor(() => overlay.ToolChangeVM.SelectedToolDisplay?.ToolInfo.SerialNumber == "theirs");
+                TestEnvironment.WaitFor(() => overlay.ToolChangeVM.SelectedToolDisplay?.ToolInfo.SerialNumber == "theirs");
                 var warning = Assert.IsType<MessageOverlayVM>(env.Info.Overlays.Last());
                 Assert.Equal(GUIStrings.UpdateWhileEditingLoseChanges, warning.Message);
                 Assert.False(overlay.IsChanged);
@@ -119,7 +105,7 @@ namespace ToolControlGUI.Tests
 
                 env.Events.GetEvent<ToolUpdateEvent>().Publish(new List<int> { 2 });
 
-                WaitFor(() => env.Info.Overlays.Count == 0);
+                TestEnvironment.WaitFor(() => env.Info.Overlays.Count == 0);
                 Assert.Null(overlay.ToolChangeVM.SelectedToolDisplay);
             }
         }
@@ -157,7 +143,7 @@ namespace ToolControlGUI.Tests
                 picker.PickCommand.Execute(choices.Single(c => c.Id == 1));
 
                 Assert.Same(overlay, env.Info.Overlays.Single());
-                WaitFor(() => overlay.ToolChangeVM.SelectedToolDisplay?.MasterTool.Id == 1);
+                TestEnvironment.WaitFor(() => overlay.ToolChangeVM.SelectedToolDisplay?.MasterTool.Id == 1);
                 Assert.Equal("TW-100", overlay.ToolChangeVM.SelectedToolDisplay.MasterTool.PartNumber);
             }
         }

@@ -36,30 +36,6 @@ namespace ToolControlGUI.Tests
             File.WriteAllText(path, path);
         }
 
-        /// <summary>
-        /// Polls until the value is there; the overlay works on background threads.
-        /// </summary>
-        private static T WaitFor<T>(Func<T> get)
-        {
-            for (int i = 0; i < 200; i++)
-            {
-                try
-                {
-                    T value = get();
-                    if (!Equals(value, default(T)))
-                    {
-                        return value;
-                    }
-                }
-                catch (InvalidOperationException)
-                {
-                    // overlay stack changed while read
-                }
-                Thread.Sleep(50);
-            }
-            throw new TimeoutException();
-        }
-
         private static DiagnosticsOverlayVM NewOverlay(TestEnvironment env, int employeeId, int? deviceLocationId = null)
         {
             env.Info.CurrentEmployee = new WcfEmployee { Id = employeeId };
@@ -76,7 +52,7 @@ namespace ToolControlGUI.Tests
         {
             zip = zip ?? Path.Combine(env.Folder, "out.zip");
             vm.StartCommand.Execute(null);
-            var picker = WaitFor(() => env.Info.Overlays.OfType<FilePickerOverlayVM>().FirstOrDefault());
+            var picker = TestEnvironment.WaitFor(() => env.Info.Overlays.OfType<FilePickerOverlayVM>().FirstOrDefault());
             picker.FilePath = zip;
             picker.OkCommand.Execute(null);
             return zip;
@@ -109,11 +85,11 @@ namespace ToolControlGUI.Tests
 
                 string zip = Start(env, vm);
 
-                WaitFor(() => vm.ShowSuccess);
+                TestEnvironment.WaitFor(() => vm.ShowSuccess);
                 var expected = permitted ? new[] { LogName(mDay1), "Service/" + LogName(mDay1) } : new[] { LogName(mDay1) };
                 Assert.Equal(expected, Entries(zip));
                 vm.SuccessOkCommand.Execute(null);
-                WaitFor(() => !env.Info.Overlays.Contains(vm));
+                TestEnvironment.WaitFor(() => !env.Info.Overlays.Contains(vm));
             }
         }
 
@@ -136,7 +112,7 @@ namespace ToolControlGUI.Tests
 
                 string zip = Start(env, vm);
 
-                WaitFor(() => vm.ShowSuccess);
+                TestEnvironment.WaitFor(() => vm.ShowSuccess);
                 var expected = deviceFiles.Select(f => Serial + "/" + f).Append("Data/BdCashStatus.dat").OrderBy(n => n);
                 Assert.Equal(expected, Entries(zip));
             }
@@ -153,12 +129,12 @@ namespace ToolControlGUI.Tests
                 vm.IncludeDeviceData = vm.IncludeDeviceWindowsEventLogs = vm.IncludeDeviceDatabase = false;
                 vm.StartDate = vm.EndDate = mDay1;
                 Start(env, vm, Path.Combine(env.Folder, "missing", "out.zip"));
-                WaitFor(() => env.Info.Overlays.OfType<MessageOverlayVM>().FirstOrDefault());
+                TestEnvironment.WaitFor(() => env.Info.Overlays.OfType<MessageOverlayVM>().FirstOrDefault());
 
                 vm.IncludeDeviceLog = false;
                 string zip = Start(env, vm);
 
-                WaitFor(() => vm.ShowSuccess);
+                TestEnvironment.WaitFor(() => vm.ShowSuccess);
                 Assert.Equal(new[] { Serial + "/DeviceConfig.log" }, Entries(zip));
             }
         }
@@ -173,7 +149,7 @@ namespace ToolControlGUI.Tests
 
                 Start(env, vm);
 
-                WaitFor(() => vm.ShowSuccess);
+                TestEnvironment.WaitFor(() => vm.ShowSuccess);
                 Assert.DoesNotContain(env.Info.Overlays, o => o is MessageOverlayVM);
             }
         }
@@ -189,7 +165,7 @@ namespace ToolControlGUI.Tests
 
                 vm.StartCommand.Execute(null);
 
-                var message = WaitFor(() => env.Info.Overlays.OfType<MessageOverlayVM>().FirstOrDefault());
+                var message = TestEnvironment.WaitFor(() => env.Info.Overlays.OfType<MessageOverlayVM>().FirstOrDefault());
                 Assert.Equal(GUIStrings.SelectOptionPrompt, message.Message);
                 Assert.DoesNotContain(env.Info.Overlays, o => o is FilePickerOverlayVM);
             }
@@ -205,7 +181,7 @@ namespace ToolControlGUI.Tests
                 Directory.CreateDirectory(Path.Combine(env.Folder, Serial));
                 string zip = Start(env, vm);
                 // the device has no config log yet, so the worker waits for it
-                WaitFor(() => vm.ProgressLog.Contains(GUIStrings.DeviceConfigLog + ": " + GUIStrings.Requested));
+                TestEnvironment.WaitFor(() => vm.ProgressLog.Contains(GUIStrings.DeviceConfigLog + ": " + GUIStrings.Requested));
 
                 vm.CancelCommand.Execute(null);
                 WriteFile(Path.Combine(env.Folder, Serial, "DeviceConfig.log"));

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using ToolControlDatabase;
@@ -164,11 +162,7 @@ namespace ToolControlGUI.Tests
             var vm = SessionSummaryFactory.CreateToolIssueSessionSummaryVM(new List<WcfToolChangeUpdate>(), mInfo, timeoutSeconds: 1);
             vm.Launch();
             Assert.Single(mInfo.Overlays);
-            var watch = Stopwatch.StartNew();
-            while (mInfo.Overlays.Count > 0 && watch.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                Thread.Sleep(50);
-            }
+            TestEnvironment.WaitFor(() => mInfo.Overlays.Count == 0);
             Assert.Empty(mInfo.Overlays);
             Assert.Equal(OverlayFinishTypes.Timeout, vm.FinishType);
         }

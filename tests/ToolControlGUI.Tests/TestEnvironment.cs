@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Microsoft.Data.Sqlite;
 using Microsoft.Practices.Composite.Events;
 using ToolControlDatabase;
@@ -38,6 +39,30 @@ namespace ToolControlGUI.Tests
         public EventAggregator Events { get; }
         public ServiceStandIn Service { get; }
         public DisplayManagerInfo Info { get; }
+
+        /// <summary>
+        /// Polls until the value is there; overlays and update events work on background threads.
+        /// </summary>
+        public static T WaitFor<T>(Func<T> get)
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                try
+                {
+                    T value = get();
+                    if (!Equals(value, default(T)))
+                    {
+                        return value;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // overlay stack changed while read
+                }
+                Thread.Sleep(50);
+            }
+            throw new TimeoutException();
+        }
 
         public void Dispose()
         {
