@@ -24,7 +24,7 @@ namespace ToolControlGUI.ServiceInterface
 
 		public event Action<string> StatusUpdated;
 
-		private readonly System.Runtime.Serialization.Formatters.Binary.BinaryFormatter mFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+		private readonly System.Runtime.Serialization.Formatters.Binary.BinaryFormatter mFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter() { Binder = new DbStreamBinder() };
 		protected System.Text.StringBuilder mLog = new StringBuilder();
 
         private static readonly Lazy<Dictionary<Type, DbStreamDataTypes>> mDataTypesSupportingPrimaryKeyDict = new Lazy<Dictionary<Type, DbStreamDataTypes>>(() => new Dictionary<Type, DbStreamDataTypes>()
@@ -686,6 +686,49 @@ namespace ToolControlGUI.ServiceInterface
 			}                
             mStopWatch.Stop();
             mLog.Append($"took {mStopWatch.ElapsedMilliseconds} msec.\n");
+        }
+
+        /// <summary>
+        /// Binds only the data classes that the streams carry, the lists, dictionaries and nullables that hold them
+        /// and plain values; a stream naming any other type fails to read, so it can build no other object.
+        /// </summary>
+        private sealed class DbStreamBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private static readonly HashSet<string> mContainerTypeNames = new HashSet<string>()
+            {
+                "System.Collections.Generic.List`1",
+                "System.Collections.Generic.Dictionary`2",
+                "System.Collections.Generic.KeyValuePair`2",
+                "System.Collections.Generic.GenericEqualityComparer`1",
+                "System.Nullable`1",
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsDataType(type))
+                {
+                    throw new System.Runtime.Serialization.SerializationException($"Type {typeName} is not a stream data type");
+                }
+
+                return type;
+            }
+
+            private static bool IsDataType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsDataType(type.GetElementType());
+                }
+
+                if (type.IsGenericType)
+                {
+                    return mContainerTypeNames.Contains(type.GetGenericTypeDefinition().FullName) && Array.TrueForAll(type.GetGenericArguments(), IsDataType);
+                }
+
+                return type.IsPrimitive || type == typeof(string) || type == typeof(DateTime) || type == typeof(decimal)
+                    || type.Assembly == typeof(WcfTool).Assembly || type.Assembly == typeof(EventDisplay).Assembly;
+            }
         }
     }
 }

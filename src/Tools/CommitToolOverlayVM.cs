@@ -163,7 +163,7 @@ namespace ToolControlGUI.Tools
 
         protected override void UndoChangesCommandExecute()
         {
-            ExceptionHelper.ExceptionDisplayHandler(ConditionLocations.CommitToolOverlayVM_SaveChangesCommandExecute, Info, () =>
+            ExceptionHelper.ExceptionDisplayHandler(ConditionLocations.CommitToolOverlayVM_UndoChangesCommandExecute, Info, () =>
             {
                 // With no saved id to reload, undo simply closes the overlay.
                 if (ToolChangeVM.SelectedToolDisplay?.Id != null && ToolChangeVM.SelectedToolDisplay?.Id != -1)

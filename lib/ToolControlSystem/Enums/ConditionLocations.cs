@@ -15,6 +15,7 @@ namespace ToolControlSystem.Enums
         CommitToolOverlayVM_ChangeMasterToolCommand = 1L << 6,
         CommitToolOverlayVM_OnNewMasterToolPicked = 1L << 7,
         CommitToolOverlayVM_SaveChangesCommandExecute = 1L << 8,
+        CommitToolOverlayVM_UndoChangesCommandExecute = 1L << 58,
         ConfigureDisplayManagerComponents = 1L << 9,
         DiagnosticsOverlayAdminStartException = 1L << 10,
         DiagnosticsOverlayAdminSuccessOkException = 1L << 11,
