@@ -32,7 +32,7 @@ namespace ToolControlGUI.Diagnostics
         /// This is an index into the combined permission array returned by the profile query.
         /// Reading it requires that array to have more than 514 entries.
         /// </summary>
-        private const int ServiceLogPermissionIndex = 514;
+        private const int ServiceLogPermissionIndex = (int)Permissions.DiagnosticsServiceLogs;
 
         private readonly IDisplayManagerInfo mInfo;
         private readonly int? mDeviceLocationId;
