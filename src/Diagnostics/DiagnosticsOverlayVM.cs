@@ -670,7 +670,7 @@ namespace ToolControlGUI.Diagnostics
                                                     StreamSaving.AddRawStreamToZipFile(
                                                         filePath,
                                                         filePathToDownload,
-                                                        new ServiceInterface.ServiceStreamGetter(this.mInfo.StreamInterface, dataFile).TheStream);
+                                                        new ServiceStreamGetter(this.mInfo.StreamInterface, dataFile).TheStream);
 
                                                     this.ProgressLog =
                                                     filePathToDownload + ": " + GUIStrings.Complete;

@@ -232,8 +232,7 @@ namespace ToolControlGUI.Tools
 
 	        if (!ToolChangeVM.SelectedToolDisplay.MasterTool.IssueBehavior.ValidToSwapForToolInstance())
 	        {
-	            var ibType = typeof(IssueBehavior);
-	            TypeConverter ibConverter = TypeDescriptor.GetConverter(ibType);
+	            TypeConverter ibConverter = TypeDescriptor.GetConverter(typeof(IssueBehavior));
 	            string ibConvertedName = ibConverter.ConvertToString(null, System.Globalization.CultureInfo.CurrentUICulture, ToolChangeVM.SelectedToolDisplay.MasterTool.IssueBehavior);
 	            new MessageOverlayVM(GUIStrings.NotSupported + ": (" + GUIStrings.IssueBehavior + " - " + ibConvertedName + ")", Info).Launch();
 	            return;

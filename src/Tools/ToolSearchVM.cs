@@ -52,7 +52,7 @@ namespace ToolControlGUI.Tools
         public ICommand QrCommand { get; }
         public ICommand DiagnosticsCommand { get; }
         public ICommand SettingsCommand { get; }
-        public ToolControlSystem.Wcf.WcfEmployee SessionEmployee { get; set; }
+        public WcfEmployee SessionEmployee { get; set; }
         public ICommand AdvanceCommand { get; }
         public string UserInstructions { get; } = GUIStrings.Inventory;
 

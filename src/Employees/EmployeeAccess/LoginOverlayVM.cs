@@ -35,8 +35,7 @@ namespace ToolControlGUI.Employees.EmployeeAccess
                 using (var connection = DalFactory.GetDbConnection(info.DbConnectionString))
                 {
                     connection.Open();
-                    var getParamsResult = new ServiceParametersDb(connection).GetAuthenticationParams();
-                    mode = getParamsResult.Mode;
+                    mode = new ServiceParametersDb(connection).GetAuthenticationParams().Mode;
                 }
             }
 
