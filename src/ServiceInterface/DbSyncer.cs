@@ -156,9 +156,9 @@ namespace ToolControlGUI.ServiceInterface
             {
                 return StreamDbItems<T_ITEM>(GetDataType<T_ITEM>(), ConditionLocations.StreamDbItems, key);
             }
-            catch (ToolControlException E)
+            catch (ToolControlException ex)
             {
-                if (E.Condition.Condition == ConditionCodes.DbReadNoRecord)
+                if (ex.Condition.Condition == ConditionCodes.DbReadNoRecord)
                 {
                     return default(T_ITEM);
                 }

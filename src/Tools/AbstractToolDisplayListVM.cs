@@ -187,7 +187,7 @@ namespace ToolControlGUI.Tools
         /// <summary>
         /// Only the stats labels are rebuilt here; tool texts are not touched by a culture change.
         /// </summary>
-        private void OnCultureUpdated(Languages obj)
+        private void OnCultureUpdated(Languages language)
         {
             CurrentUserStats.DisplayName = "👤" + GUIStrings.MeShort;
             AllUsersStats.DisplayName = "👥" + GUIStrings.AllUsersShort;

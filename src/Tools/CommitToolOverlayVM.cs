@@ -87,7 +87,7 @@ namespace ToolControlGUI.Tools
         /// </summary>
         private int GetIdFromCollectionObject(object collectionCurrentSelection)
         {
-            return collectionCurrentSelection is ToolDisplay sTool ? sTool.Id : -1;
+            return collectionCurrentSelection is ToolDisplay selectedTool ? selectedTool.Id : -1;
         }
 
         /// <summary>

@@ -37,9 +37,9 @@ namespace ToolControlGUI.Tools
         /// </summary>
         protected override void ChangeSelectedTool(object collectionCurrentSelection)
         {
-            if (collectionCurrentSelection is ToolDisplay sTool)
+            if (collectionCurrentSelection is ToolDisplay selectedTool)
             {
-                SelectedToolChanged(sTool);
+                SelectedToolChanged(selectedTool);
             }
             else
             {

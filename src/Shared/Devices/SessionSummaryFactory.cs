@@ -36,8 +36,8 @@ consumableReturnedCount + toolReturnedCount, toolReturnedCount, consumableReturn
 // just issue and return.
 if (confirmedTools?.Count > 0)
 {
-var tools = confirmedTools.Count(t => t is ToolDisplay pt && pt.MasterTool.IssueBehavior.IsDurable());
-var consumable = confirmedTools.Count(t => t is ToolDisplay pt && !pt.MasterTool.IssueBehavior.IsDurable());
+var tools = confirmedTools.Count(t => t is ToolDisplay toolDisplay && toolDisplay.MasterTool.IssueBehavior.IsDurable());
+var consumable = confirmedTools.Count(t => t is ToolDisplay toolDisplay && !toolDisplay.MasterTool.IssueBehavior.IsDurable());
 // Personal tools are counted apart from the ToolDisplay split; an item that is both a ToolDisplay
 // and personal would be counted twice in the total.
 var personalTools = confirmedTools.Count(t => t.IsPersonalTool);
@@ -59,11 +59,11 @@ var personalToolCount = tools.Where(x => x.IsPersonalTool)
 var toolsReturnedCount = 0;
 var toolsConsumedCount = 0;
 var toolsStatusCount = 0;
-foreach (var pt in tools.Where(x => !x.IsPersonalTool))
+foreach (var tool in tools.Where(x => !x.IsPersonalTool))
 {
-if (pt is DropOffToolDisplay pToolDisplay)
+if (tool is DropOffToolDisplay dropOffTool)
 {
-if (pToolDisplay.MasterTool.IssueBehavior.IsDurable())
+if (dropOffTool.MasterTool.IssueBehavior.IsDurable())
 {
 toolsReturnedCount++;
 }
@@ -72,7 +72,7 @@ else
 toolsConsumedCount++;
 }
 // Only statuses flagged as changed add to the status total; one tool can add several.
-toolsStatusCount += pToolDisplay.ToolStatusesCollection.Count(x => x.IsChanged);
+toolsStatusCount += dropOffTool.ToolStatusesCollection.Count(x => x.IsChanged);
 }
 }
 var summaryBlocksInfo = new List<SessionSummaryOverlayVM.SummaryBlockInfo>
@@ -101,11 +101,11 @@ var personalToolCount = tools.Where(x => x.IsPersonalTool)
 var toolsReturnedCount = 0;
 var toolsConsumedCount = 0;
 var toolsStatusCount = 0;
-foreach (var pt in tools.Where(x => !x.IsPersonalTool))
+foreach (var tool in tools.Where(x => !x.IsPersonalTool))
 {
-if (pt is DropOffToolDisplay pToolDisplay)
+if (tool is DropOffToolDisplay dropOffTool)
 {
-if (pToolDisplay.MasterTool.IssueBehavior.IsDurable())
+if (dropOffTool.MasterTool.IssueBehavior.IsDurable())
 {
 toolsReturnedCount++;
 }
@@ -113,7 +113,7 @@ else
 {
 toolsConsumedCount++;
 }
-toolsStatusCount += pToolDisplay.ToolStatusesCollection.Count(x => x.IsChanged);
+toolsStatusCount += dropOffTool.ToolStatusesCollection.Count(x => x.IsChanged);
 }
 }
 var summaryBlocksInfo = new List<SessionSummaryOverlayVM.SummaryBlockInfo>
