@@ -679,7 +679,6 @@ namespace ToolControlGUI.ServiceInterface
                 localFields = mInfo.UserDefinedFieldCache.GetAllUserDefinedFields(mDbConnection);
 			}
             mLog.Append($"Updating db to add {localFields.Count} user defined columns ");
-            new ToolControlDatabase.Update.UserDefinedFieldDb(mDbConnection, mUseServiceDb);
             foreach (WcfUserDefinedField udfItem in localFields)
 			{
 				udfItem.AddColumn(mDbConnection);
